@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GPSLogin : AbstractMenuItemScript
+{
+    public override void Action()
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MenuItemSetSoundOn : AbstractMenuItemScript {
+	public tk2dTextMesh offButton;
+	public tk2dTextMesh onButton;
+	
+	public override void Action(){
+		// Only the saved flag changes here; sources that read it on start pick it up later.
+		PlayerGameData.Instance.isSoundOn = true;
+		this.offButton.color = new Color(0.5f,0.5f,0.5f,1);
+		this.onButton.color = new Color(1,1,1);
+		PlayerGameData.Instance.SaveData();
+	}
+}
