@@ -73,7 +73,8 @@ namespace UnityEngine
 			finally { building--; }
 			if (building == 0)
 				foreach (GameObject g in objects.ToArray())
-					if (g.InScene && g.activeInHierarchy) Activate(g);
+					if (g.InScene && g.activeInHierarchy)
+						foreach (Component c in g.components.ToArray()) Wake(c);
 		}
 
 		/// <summary>Loads a scene at once (the start of the program).</summary>
@@ -138,11 +139,21 @@ namespace UnityEngine
 		// ---- lifecycle ----
 		internal static void Wake(Component c)
 		{
-			if (building > 0) return;
-			if (!c.awoken) { c.awoken = true; if (c is MonoBehaviour) Call(c, "Awake", null); }
+			if (building > 0 || c.awoken || c.destroyed) return;
+			c.awoken = true;
+			if (c is MonoBehaviour) Call(c, "Awake", null);
+			Enable(c);
+		}
+		static void Enable(Component c)
+		{
 			if (c is MonoBehaviour && ((Behaviour)c).enabled && !c.destroyed && c.gameObject.activeInHierarchy) Call(c, "OnEnable", null);
 		}
-		internal static void Activate(GameObject g) { foreach (Component c in g.components.ToArray()) if (!c.destroyed) Wake(c); }
+		internal static void Activate(GameObject g)
+		{
+			foreach (Component c in g.components.ToArray())
+				if (!c.awoken) Wake(c);
+				else if (building == 0) Enable(c);
+		}
 		internal static void Deactivate(GameObject g)
 		{
 			foreach (Component c in g.components.ToArray())
