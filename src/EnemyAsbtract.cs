@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Abstract Enemy
 /// </summary>
-public abstract class EnemyAsbtract : MonoBehaviour 
+public abstract class EnemyAsbtract : MonoBehaviour, IEnemy
 {
     public GameObject target;
     public string enemyName;
@@ -149,6 +149,20 @@ public abstract class EnemyAsbtract : MonoBehaviour
     public virtual void OnKillAction()
     {
         isAlive = false;
+        GameManager.Instance.enemyCurCount--;
+        PlayerGameData.Instance.kills++;
+    }
+
+    /// <summary>
+    /// Jumped on from above: killed through the destructible component, and the player bounces up.
+    /// </summary>
+    public void KillFromAbove(HitBox other, Collider me)
+    {
+        if (!isAlive)
+            return;
+        AbstractDestructableObject enemyScript = gameObject.GetComponent<AbstractDestructableObject>();
+        enemyScript.StartCoroutine(enemyScript.Kill());
+        playerController.Velocity = new Vector2(playerController.Velocity.x, 10);
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class ExchangeMenu : MonoBehaviour
 			tk2dSprite iconSprite;
 			// Helmets use a separate head sprite; the other sprite is hidden so only one icon is
 			// shown.
-			if (item.wearableType == WearableItem.WearableType.HELM){
+			if (item.wearableType == WearableItem.WearableType.HAT){
 				iconSprite = icon.transform.FindChild("itemHeadSprite").GetComponent<tk2dSprite>();
 				icon.transform.FindChild("itemSprite").GetComponent<MeshRenderer>().enabled = false;
 			}

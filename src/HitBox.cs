@@ -1,0 +1,12 @@
+// The game's own player hit box (missing from the project), written from its callers.
+using UnityEngine;
+
+/// <summary>
+/// Marks the player's collider as the one that takes damage.
+/// </summary>
+public class HitBox : MonoBehaviour {
+
+	public void Damage(int amount){
+		GameManager.Instance.GetHit(amount);
+	}
+}

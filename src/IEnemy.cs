@@ -1,0 +1,10 @@
+// The game's own enemy interface (missing from the project), written from its callers.
+using UnityEngine;
+
+/// <summary>
+/// An enemy that can be killed by jumping on its head.
+/// </summary>
+public interface IEnemy {
+
+	void KillFromAbove(HitBox other, Collider me);
+}

@@ -1,0 +1,14 @@
+// The game's own ray of the character controller (missing from the project), written from its callers.
+using UnityEngine;
+
+/// <summary>
+/// One of the rays a RaycastCharacterController casts, handed to the platforms it touches.
+/// </summary>
+public class RaycastCollider {
+
+	public RC_Direction direction;
+
+	public RaycastCollider(RC_Direction direction){
+		this.direction = direction;
+	}
+}
