@@ -40,7 +40,11 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject g in objects.ToArray()) g.destroyed = true;
+			foreach (GameObject g in objects.ToArray())
+			{
+				g.destroyed = true;
+				foreach (Component c in g.components) c.destroyed = true;
+			}
 			objects.Clear();
 			coroutines.Clear();
 			pendingDestroys.Clear();
