@@ -4,6 +4,6 @@ public class GPSLogin : AbstractMenuItemScript
 {
     public override void Action()
     {
-
+        Singletone<GooglePlayConnection>.instance.connect();
     }
 }
