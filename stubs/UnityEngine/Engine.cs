@@ -90,13 +90,10 @@ namespace UnityEngine
 		{
 			Time.BeginFrame();
 			Input.BeginFrame();
+			// Start comes before an object's first physics step and its first Update.
+			RunStarts();
 			Physics.Step(Time.deltaTime);
-			foreach (MonoBehaviour b in ActiveComponents<MonoBehaviour>())
-				if (b.awoken && !b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
-				{
-					b.started = true;
-					Call(b, "Start", null);
-				}
+			RunStarts();
 			foreach (MonoBehaviour b in ActiveComponents<MonoBehaviour>())
 				if (b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
 					Call(b, "Update", null);
@@ -110,6 +107,16 @@ namespace UnityEngine
 				if (d.Value <= Time.timeAsDouble + 1e-7) { pendingDestroys.Remove(d); if (d.Key) DestroyNow(d.Key); }
 			if (pendingLevel >= 0) { int level = pendingLevel; pendingLevel = -1; DoLoad(level); }
 			Input.EndFrame();
+		}
+
+		static void RunStarts()
+		{
+			foreach (MonoBehaviour b in ActiveComponents<MonoBehaviour>())
+				if (b.awoken && !b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
+				{
+					b.started = true;
+					Call(b, "Start", null);
+				}
 		}
 
 		internal static void RequestLoad(int index) { pendingLevel = index; }
@@ -179,6 +186,7 @@ namespace UnityEngine
 		internal static void DestroyNow(Object obj)
 		{
 			GameObject go = obj as GameObject;
+			if (!(obj is Component) && go == null) { obj.destroyed = true; return; }
 			if (go == null)
 			{
 				Component c = (Component)obj;

@@ -1,0 +1,572 @@
+// The editor's part of the game, made in code: the scenes in build order, the "Level" scene as its
+// scene file would hold it, and the prefabs and resources it refers to. Art is blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class LevelScene
+{
+	/// <summary>The scenes the scripts load, in build order; GameManager expects "Level" at index 2.</summary>
+	public static readonly string[] SceneNames = { "Intro_1", "MainMenu", "Level", "LevelCompleted", "GameOver" };
+
+	/// <summary>World size of one tile (and of one cell of a room map).</summary>
+	public const float Cell = 2;
+
+	// Prefabs and clips (made by Install).
+	public static GameObject StartRoom, Room, StepRoom, HiddenRoom, BossRoom;
+	public static LevelObjects Theme;
+	public static GameObject Enemy, Coin, Key, DamageBoost, Timer, AdventurerHat, AdventurerArmor, Decoration, Chest;
+	public static GameObject ClosedDoor, OpenedDoor, NextLevelMenu;
+	public static GameObject PlayerBullet, PopupMessage, PopupMessage2, ActiveCheckpoint, InactiveCheckpoint, BlackSprite, StartupPlayerData;
+	public static AudioClip HurtSound, DeathSound, LvlUpSound, MenuSelection, ShotSound;
+	/// <summary>Blank effect prefabs by name (GameManager's and the object pools').</summary>
+	public static readonly Dictionary<string, GameObject> Effects = new Dictionary<string, GameObject>();
+
+	// Objects of the "Level" scene last built.
+	public static GameObject Player, MainCamera, QuestGiver, ExchangeWindow;
+	public static GameManager Manager;
+	public static LevelBuilder Builder;
+
+	/// <summary>Names the scenes, makes the prefabs and resources, and registers the "Level" scene.</summary>
+	public static void Install()
+	{
+		Engine.Scenes.Clear();
+		Engine.Scenes.AddRange(SceneNames);
+		MakePrefabs();
+		Engine.ResourceFiles["Audio/HurtSound"] = HurtSound;
+		Engine.ResourceFiles["Audio/DeathSound"] = DeathSound;
+		Engine.ResourceFiles["Audio/LvlUpSound"] = LvlUpSound;
+		Engine.ResourceFiles["Audio/MenuSelection"] = MenuSelection;
+		Engine.ResourceFiles["Wearable/Head/AdventurerHat"] = AdventurerHat;
+		Engine.ResourceFiles["Wearable/Chest/AdventurerArmor"] = AdventurerArmor;
+		Engine.ResourceFiles["Items/DamageBoost"] = DamageBoost;
+		Engine.SceneBuilders["Level"] = Build;
+	}
+
+	/// <summary>Runs frames until LevelBuilder has switched the player's controller on; returns the frames run.</summary>
+	public static int RunUntilBuilt(int maxFrames = 1200)
+	{
+		RaycastCharacterController controller = Player.GetComponent<RaycastCharacterController>();
+		int frames = 0;
+		while (!controller.controllerActive && frames < maxFrames)
+		{
+			Engine.Frame();
+			frames++;
+		}
+		return frames;
+	}
+
+	// ---- the "Level" scene ----
+
+	/// <summary>What the "Level" scene file holds: the player with the main camera (and HUD) on it, and the quest giver.</summary>
+	public static void Build()
+	{
+		MainCamera = new GameObject("Main Camera");
+		MainCamera.tag = "MainCamera";
+		Add<Camera>(MainCamera);
+		Manager = Add<GameManager>(MainCamera);
+		Builder = Add<LevelBuilder>(MainCamera);
+		ObjectPoolManager pools = Add<ObjectPoolManager>(MainCamera);
+		Manager.activeBonuses = Add<ActiveBonuses>(MainCamera);
+
+		Player = new GameObject("Player");
+		Player.tag = "Player";
+		Rigidbody body = Player.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		CapsuleCollider capsule = Player.AddComponent<CapsuleCollider>();
+		capsule.radius = 0.5f;
+		capsule.height = 1.6f;
+		capsule.enabled = false;
+		Player.AddComponent<AudioSource>();
+		SimpleCharacterInput input = Add<SimpleCharacterInput>(Player);
+		PlayerWeapons weapons = Add<PlayerWeapons>(Player);
+		RaycastCharacterController controller = Add<RaycastCharacterController>(Player);
+		Add<HitBox>(Player);
+		controller.characterInput = input;
+		controller.controllerActive = false;
+		controller.jumpVelocity = 12;
+		weapons.controller = controller;
+		weapons.CapCollider = capsule;
+		weapons.currentBullet = PlayerBullet;
+		weapons.bulletSound = ShotSound;
+		weapons.pickupSound = MenuSelection;
+		GameObject skeleton = Child("Skeleton", Player.transform);
+		skeleton.AddComponent<Animation>();
+		Add<PlayerSkelAnimator>(skeleton);
+		Manager.headCloth = Cloth("HeadCloth", skeleton, WearableItem.WearableType.HAT, "HEAD");
+		Manager.bodyCloth = Cloth("BodyCloth", skeleton, WearableItem.WearableType.ARMOR, "BODY");
+		Manager.hand1Cloth = Cloth("HandCloth", skeleton);
+		Manager.hand2Cloth = Cloth("HandCloth", skeleton);
+		Manager.leg1Cloth = Cloth("LegCloth", skeleton);
+		Manager.leg2Cloth = Cloth("LegCloth", skeleton);
+
+		// The camera rides on the player; the HUD rides on the camera.
+		Transform cam = MainCamera.transform;
+		cam.parent = Player.transform;
+		cam.localPosition = new Vector3(0, 0, -10);
+		Manager.player = Player;
+		Manager.startupPlayerData = StartupPlayerData;
+		Manager.activeCheckpoint = ActiveCheckpoint;
+		Manager.inactiveCheckpoint = InactiveCheckpoint;
+		Manager.levelUpEffect = Effects["LevelUpEffect"];
+		Manager.deathEffect = Effects["DeathEffect"];
+		Manager.questCompletedEffect = Effects["QuestCompletedEffect"];
+		Manager.questFailedEffect = Effects["QuestFailedEffect"];
+		Manager.bonusTakenEffect = Effects["BonusTakenEffect"];
+		Manager.playerHitEffect = Effects["PlayerHitEffect"];
+		Manager.popupMessage = PopupMessage;
+		Manager.popupMessage2 = PopupMessage2;
+		Manager.blackSprite = BlackSprite;
+		Manager.objectPoolManager = pools;
+		Manager.playerHealth = Text("HP", cam, -7, 5.5f);
+		Manager.playerLives = Text("Lives", cam, -5, 5.5f);
+		Manager.playerLevel = Text("PlayerLevel", cam, -2, 5.5f);
+		Manager.playerCoins = Text("Coins", cam, 2, 5.5f);
+		Manager.playerScore = Text("Score", cam, 5, 5.5f);
+		Manager.upperLeftCorner = Child("UpperLeftCorner", cam, -7.5f, 5.5f);
+		Manager.maxExp = Add<tk2dSlicedSprite>(Child("MaxExp", cam, 0, 4.8f));
+		Manager.maxExp.dimensions = new Vector2(500, 20);
+		Manager.curExp = Add<tk2dSlicedSprite>(Child("CurExp", cam, 0, 4.8f));
+		Manager.curExp.dimensions = new Vector2(40, 20);
+		Manager.lowHpFog = Add<tk2dSprite>(Child("LowHpFog", cam, 0, 0, 1));
+		Manager.lowHpFog.gameObject.SetActive(false);
+		Manager.onHitSpriteAlerter = Add<tk2dSprite>(Child("OnHitAlerter", cam, 0, 0, 1));
+		Manager.onHitSpriteAlerter.gameObject.SetActive(false);
+		Manager.questText = Child("QuestText", cam, 4, 4);
+		Manager.questDescriptionMesh = Text("QuestDescription", Manager.questText.transform, 0, 0);
+		Manager.questDurationMesh = Text("QuestDuration", Manager.questText.transform, 0, -0.5f);
+		Manager.questProgressMesh = Text("QuestProgress", Manager.questText.transform, 0, -1);
+		Manager.questText.SetActive(false);
+		Manager.exchangeWindow = ExchangeWindow = MakeExchangeWindow(cam);
+
+		GameObject black = Child("BlackSprite", cam, 0, 0, 2);
+		Add<tk2dSprite>(black).color = Color.black;
+		Builder.blackSpriteFadeOut = Add<FadeOut>(black);
+		Builder.blackSpriteFadeOut.stageText = Text("StageText", cam, 0, 0, "LOADING...").gameObject;
+
+		pools.bulletEffect = PlayerBullet;
+		pools.bulletHitEffect = Effects["BulletHit"];
+		pools.smokeEffect = Effects["Smoke"];
+		pools.fireballEffect = Effects["Fireball"];
+
+		Builder.startRoomPrefabs.Add(StartRoom);
+		foreach (List<GameObject> rooms in new[] { Builder.easyRoomPrefabs, Builder.normalRoomPrefabs, Builder.hardRoomPrefabs, Builder.allRoomPrefabs })
+			rooms.AddRange(new[] { Room, StepRoom });
+		Builder.hiddenRoomPrefabs.Add(HiddenRoom);
+		for (int i = 0; i < 3; i++) Builder.bossRoomPrefabs.Add(BossRoom);
+		foreach (List<GameObject> enemies in new[] { Builder.enemyPrefabs, Builder.hardEnemyPrefabs, Builder.nightmareEnemyPrefabs, Builder.ultraNightmareEnemyPrefabs })
+			enemies.Add(Enemy);
+		for (int i = 0; i < 4; i++) Builder.levelObjects.Add(Theme);
+		Builder.chest = Chest;
+		Builder.doorPrefab = ClosedDoor;
+		Builder.questGiver = QuestGiver = MakeQuestGiver();
+	}
+
+	static GameObject MakeQuestGiver()
+	{
+		GameObject giver = new GameObject("QuestGiver");
+		giver.transform.position = new Vector3(0, -100, 0);
+		Add<tk2dSprite>(giver);
+		Animation animation = giver.AddComponent<Animation>();
+		Box(giver, 4, 3, 4, true);
+		QuestGiverScript script = Add<QuestGiverScript>(giver);
+		script.exlamationIcon = Child("ExclamationIcon", giver.transform, 0, 1.5f);
+		script.tiledIconSprite = Add<tk2dSprite>(script.exlamationIcon);
+		script.questWindow = Child("QuestWindow", giver.transform, 0, 3, -3);
+		script.playerTransform = Player.transform;
+		script.thisTransform = giver.transform;
+		Transform window = script.questWindow.transform;
+		AcceptQuestScript accept = Add<AcceptQuestScript>(Child("AcceptQuestButton", window, 0, -0.5f));
+		Box(accept.gameObject, 1, 0.3f, 1, true);
+		Add<tk2dTextMesh>(accept.gameObject).text = "ACCEPT";
+		accept.questWindow = script.questWindow;
+		accept.popupMessage = PopupMessage;
+		accept.questGiver = script;
+		accept.questGiverAnimation = animation;
+		accept.questDescriptionWindowMesh = Text("QuestOffer", window, 0, 0.4f);
+		accept.questRewardWindowMesh = Text("QuestReward", window, 0, 0.2f);
+		accept.questDurationWindowMesh = Text("QuestTime", window, 0, 0);
+		script.questWindow.SetActive(false);
+		return giver;
+	}
+
+	static GameObject MakeExchangeWindow(Transform cam)
+	{
+		GameObject window = Child("ExchangeWindow", cam, 0, 0, 5);
+		ExchangeMenu menu = Add<ExchangeMenu>(window);
+		menu.newItemWindow = ItemPanel("NewItem", window.transform, -4);
+		menu.dressedItemWindow = ItemPanel("DressedItem", window.transform, 4);
+		GameObject take = Child("TakeItemButton", window.transform, 0, -4);
+		Box(take, 4, 1, 1, true);
+		Add<tk2dTextMesh>(take).text = "TAKE IT";
+		Add<ResumeWithItemChange>(take).pauseScreen = window;
+		window.SetActive(false);
+		return window;
+	}
+
+	/// <summary>A window that shows one item: its icon sprites, its stats and its name.</summary>
+	static GameObject ItemPanel(string name, Transform parent, float x)
+	{
+		GameObject panel = Child(name, parent, x, 0);
+		Transform icon = Child("icon", panel.transform).transform;
+		foreach (string sprite in new[] { "itemSprite", "itemHeadSprite", "itemLHSprite", "itemRHSprite", "itemLLSprite", "itemRLSprite" })
+			Add<tk2dSprite>(Child(sprite, icon));
+		Transform stats = Child("score_box", panel.transform, 0, -2).transform;
+		foreach (string stat in new[] { "armorValue", "damageValue", "healthValue", "levelValue", "bounusName" })
+			Text(stat, stats, 0, 0);
+		Text("itemName", Child("title_box", panel.transform, 0, 2).transform, 0, 0);
+		return panel;
+	}
+
+	static GameObject Cloth(string name, GameObject skeleton, WearableItem.WearableType type = WearableItem.WearableType.HAT, string itemName = null)
+	{
+		GameObject cloth = Child(name, skeleton.transform);
+		Add<tk2dSprite>(cloth);
+		if (itemName != null)
+		{
+			WearableItem item = Add<WearableItem>(cloth);
+			item.wearableType = type;
+			item.itemName = itemName;
+		}
+		return cloth;
+	}
+
+	// ---- prefabs ----
+
+	static void MakePrefabs()
+	{
+		HurtSound = Clip("HurtSound");
+		DeathSound = Clip("DeathSound");
+		LvlUpSound = Clip("LvlUpSound");
+		MenuSelection = Clip("MenuSelection");
+		ShotSound = Clip("ShotSound");
+
+		Effects.Clear();
+		foreach (string effect in new[] { "LevelUpEffect", "DeathEffect", "QuestCompletedEffect", "QuestFailedEffect", "BonusTakenEffect", "PlayerHitEffect", "BulletHit", "Smoke", "Fireball" })
+			Effects[effect] = Effect(effect);
+		Effects["BulletHit"].AddComponent<AudioSource>();
+		Add<BulletHit>(Effects["BulletHit"]);
+		PopupMessage = Popup<PopupMessageScript>("PopupMessage");
+		PopupMessage2 = Popup<PupupStaticMessageScript>("PopupMessage2");
+		BlackSprite = Engine.Prefab("BlackSprite");
+		Add<tk2dSprite>(BlackSprite).color = Color.black;
+		ActiveCheckpoint = MakeCheckpoint(Engine.Prefab("ActiveCheckpoint"));
+		InactiveCheckpoint = MakeCheckpoint(Engine.Prefab("InactiveCheckpoint"));
+		StartupPlayerData = Engine.Prefab("StartupPlayerData");
+		Add<RaycastCharacterController>(StartupPlayerData);
+		Timer = Engine.Prefab("Timer");
+		Add<tk2dTextMesh>(Timer);
+
+		PlayerBullet = Engine.Prefab("PlayerBullet");
+		PlayerBullet.tag = "bullet";
+		Add<tk2dSprite>(PlayerBullet);
+		PlayerBullet.AddComponent<Rigidbody>().useGravity = false;
+		Box(PlayerBullet, 0.5f, 0.25f, 1, true);
+		Add<Bullet>(PlayerBullet);
+
+		Coin coin = Pickup<Coin>("Coin", PickableObject.PickableType.DISAPPEAR_IMMEDIATE);
+		coin.coinValue = 100;
+		Coin = coin.gameObject;
+		KeyDrop key = Pickup<KeyDrop>("Key", PickableObject.PickableType.PERMANENT);
+		key.itemName = "KEY";
+		key.popupMessage = PopupMessage;
+		Key = key.gameObject;
+		NormalPickableObject boost = Pickup<NormalPickableObject>("DamageBoost", PickableObject.PickableType.DISAPPEAR_OVER_TIME);
+		boost.itemName = "DAMAGE BOOST";
+		boost.popupMessage = PopupMessage;
+		DamageBoostOverTime overTime = Add<DamageBoostOverTime>(boost.gameObject);
+		overTime.totalTime = 10;
+		overTime.timer = Timer;
+		DamageBoost = boost.gameObject;
+		AdventurerHat = Wearable("AdventurerHat", WearableItem.WearableType.HAT, "ADVENTURER HAT");
+		AdventurerArmor = Wearable("AdventurerArmor", WearableItem.WearableType.ARMOR, "ADVENTURER ARMOR");
+		WearableItem armor = AdventurerArmor.GetComponentInChildren<WearableItem>();
+		Add<tk2dSprite>(armor.gloves = Engine.Prefab("AdventurerGlove"));
+		Add<tk2dSprite>(armor.legs = Engine.Prefab("AdventurerBoot"));
+
+		DestructableObject vase = Destructible("Vase", "backgrounds", 1, 7, 10);
+		vase.normalItemsCount = 1;
+		Decoration = vase.gameObject;
+		DestructableObject chest = Destructible("Chest", "backgrounds", 1, 14, 100);
+		chest.rareItems.Add(DamageBoost);
+		chest.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
+		chest.epicDropChance = 50;
+		Chest = chest.gameObject;
+
+		DestructableObject enemy = Destructible("MeleeEnemy1", "enemy", 1, 14, 1000);
+		Enemy = enemy.gameObject;
+		Enemy.GetComponent<BoxCollider>().isTrigger = false;
+		Enemy.AddComponent<Rigidbody>();
+		Add<tk2dSpriteAnimator>(Enemy);
+		enemy.normalItemsCount = 3;
+		enemy.rareItems.Add(DamageBoost);
+		enemy.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
+		enemy.key = Key;
+		EnemyGroungJumpingNew jumper = Add<EnemyGroungJumpingNew>(Enemy);
+		jumper.enemyName = "BERSERKER";
+		jumper.anim = Enemy.AddComponent<Animation>();
+		jumper.idleAnimName = "Idle";
+		jumper.attackAnimName = "Attack";
+		jumper.walkAnimName = "Walk";
+		jumper.jumpAnimName = "Jump";
+		jumper.shootAudio = Clip("EnemyAttack");
+		jumper.walkAudio = Clip("EnemyWalk");
+
+		NextLevelMenu = Engine.Prefab("NextLevelMenu");
+		Text("Title", NextLevelMenu.transform, 0, 1, "STAGE COMPLETED");
+		GameObject next = Child("NextLevelButton", NextLevelMenu.transform);
+		Box(next, 4, 1, 1, true);
+		Add<tk2dTextMesh>(next).text = "NEXT STAGE";
+		Add<GotoNextLevelButtonScript>(next);
+		OpenedDoor = Engine.Prefab("OpenedDoor");
+		OpenedDoor.transform.localScale = new Vector3(Cell, 1.5f * Cell, 1);
+		Add<tk2dSprite>(OpenedDoor);
+		Box(OpenedDoor, 1, 1, 4, true);
+		Add<GotoNextLevelScript>(OpenedDoor).gotoNextLevelMenu = NextLevelMenu;
+		ClosedDoor = Engine.Prefab("Door");
+		ClosedDoor.transform.localScale = OpenedDoor.transform.localScale;
+		Add<tk2dSprite>(ClosedDoor);
+		Add<ClosedDoorScript>(ClosedDoor).openedDoor = OpenedDoor;
+
+		Theme = Add<LevelObjects>(Engine.Prefab("Theme"));
+		foreach (FieldInfo field in typeof(LevelObjects).GetFields())
+			if (field.Name.StartsWith("tile") && field.Name != "tileDoor" && field.FieldType == typeof(GameObject))
+				field.SetValue(Theme, Tile("T" + field.Name.Substring(1)));
+		Theme.tileDoor = ClosedDoor;
+		Theme.tiledBackground = Engine.Prefab("Background");
+		Add<tk2dTiledSprite>(Theme.tiledBackground);
+		Theme.parallaxLayers = Engine.Prefab("ParallaxLayers");
+		Theme.decorations.Add(Decoration);
+
+		// Map cells: blank tiles # ^ v > < =, doorways l r u d, player spawn S, enemy E,
+		// decoration D, checkpoint K.
+		StartRoom = RoomPrefab("StartRoom",
+			"#vvvvvvvvvv#",
+			">..........<",
+			">..........<",
+			">..........<",
+			"l.S..D...K.r",
+			"#^^^^^^^^^^#");
+		Room = RoomPrefab("Room",
+			"#vvvvvvvvvv#",
+			">..........<",
+			">..........<",
+			">..........<",
+			"l..E..D..E.r",
+			"#^^^^^^^^^^#");
+		StepRoom = RoomPrefab("StepRoom",
+			"#vvvvvvvvvv#",
+			">..........<",
+			">..........<",
+			">..........<",
+			"l.D.E.^.E.Kr",
+			"#^^^^^^^^^^#");
+		// The side room of boss stages (3, 7, 11): empty of any boss here.
+		BossRoom = RoomPrefab("BossRoom",
+			"#vvvvvvvvvv#",
+			">..........<",
+			">..........<",
+			">..........<",
+			"l...D..D...r",
+			"#^^^^^^^^^^#");
+		HiddenRoom = RoomPrefab("HiddenRoom",
+			"#vvvvvv#",
+			">......<",
+			">......<",
+			"l.D..D.r",
+			"#^^^^^^#");
+		GameObject fog = Child("HiddenRoomFog", HiddenRoom.transform);
+		Add<tk2dTiledSprite>(fog);
+		Box(fog, 6 * Cell, 3 * Cell, 4, true);
+		Add<HiddenRoomScript>(fog).popupMessage = PopupMessage;
+		HiddenRoom.GetComponent<RoomInfo>().hiddenRoomFog = fog;
+	}
+
+	static readonly Dictionary<char, string> Blanks = new Dictionary<char, string>
+	{
+		{ '#', "BlankCenter" }, { '^', "BlankUp" }, { 'v', "BlankDown" }, { '>', "BlankRight" }, { '<', "BlankLeft" }, { '=', "BlankHorisAlone" },
+	};
+
+	/// <summary>A room from a map, top row first: blank tiles and markers in cells of Cell units, bounds round the whole map.</summary>
+	static GameObject RoomPrefab(string name, params string[] map)
+	{
+		GameObject room = Engine.Prefab(name);
+		int w = map[0].Length, h = map.Length;
+		room.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(w * Cell, h * Cell, 1));
+		RoomInfo info = Add<RoomInfo>(room);
+		for (int row = 0; row < h; row++)
+			for (int col = 0; col < w; col++)
+			{
+				char c = map[row][col];
+				if (c == '.') continue;
+				Vector3 at = new Vector3((col - w / 2f + 0.5f) * Cell, (h / 2f - row - 0.5f) * Cell, 0);
+				string blank;
+				if (Blanks.TryGetValue(c, out blank))
+				{
+					GameObject tile = CellObject(blank, room, at, "generatingTerrain");
+					Box(tile, 1, 1, 4, false);
+				}
+				else if ("lrud".IndexOf(c) >= 0)
+				{
+					GameObject entry = CellObject("Entry", room, at, "Untagged");
+					Add<tk2dSprite>(entry);
+					if (c == 'l') info.entryLeft = entry;
+					if (c == 'r') info.entryRight = entry;
+					if (c == 'u') info.entryUp = entry;
+					if (c == 'd') info.entryDown = entry;
+				}
+				else if (c == 'S') info.spawnPoint = CellObject("SpawnPoint", room, at, "generatingSpawnPoints");
+				else if (c == 'E') CellObject("EnemySpawn", room, at, "generatingEnemies");
+				else if (c == 'D') CellObject("DecorationSpawn", room, at, "generatingDecorations");
+				else if (c == 'K') MakeCheckpoint(Child("Checkpoint", room.transform, at.x, at.y));
+				else throw new ArgumentException("room map cell '" + c + "'");
+			}
+		return room;
+	}
+
+	/// <summary>One map cell: an object of the cell's size with a mesh box, tagged for LevelBuilder.</summary>
+	static GameObject CellObject(string name, GameObject room, Vector3 at, string tag)
+	{
+		GameObject g = Child(name, room.transform, at.x, at.y, at.z);
+		g.tag = tag;
+		g.transform.localScale = new Vector3(Cell, Cell, 1);
+		g.AddComponent<MeshRenderer>();
+		return g;
+	}
+
+	static GameObject Tile(string name)
+	{
+		GameObject tile = Engine.Prefab(name);
+		tile.transform.localScale = new Vector3(Cell, Cell, 1);
+		Add<tk2dSprite>(tile);
+		Box(tile, 1, 1, 4, false);
+		return tile;
+	}
+
+	static GameObject MakeCheckpoint(GameObject g)
+	{
+		g.transform.localScale = new Vector3(1, Cell, 1);
+		Add<tk2dSprite>(g);
+		Add<tk2dSpriteAnimator>(g);
+		Box(g, 1, 1, 4, true);
+		Add<Checkpoint>(g);
+		return g;
+	}
+
+	static GameObject Popup<T>(string name) where T : PopupMessageScript
+	{
+		GameObject popup = Engine.Prefab(name);
+		Add<tk2dTextMesh>(popup);
+		Add<T>(popup);
+		return popup;
+	}
+
+	static GameObject Effect(string name)
+	{
+		GameObject effect = Engine.Prefab(name);
+		Add<tk2dSprite>(effect);
+		Add<tk2dSpriteAnimator>(effect);
+		return effect;
+	}
+
+	/// <summary>A small falling pickup; its box reaches the player's depth from the z of 1 drops are made at.</summary>
+	static T Pickup<T>(string name, PickableObject.PickableType type) where T : PickableObject
+	{
+		GameObject g = Engine.Prefab(name);
+		g.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+		Add<tk2dSprite>(g);
+		g.AddComponent<Rigidbody>();
+		Box(g, 1, 1, 2, false);
+		T pickup = Add<T>(g);
+		pickup.pickableType = type;
+		return pickup;
+	}
+
+	/// <summary>A wearable pickup; the item it gives is its child, so the level rolled on pickup goes with it.</summary>
+	static GameObject Wearable(string name, WearableItem.WearableType type, string itemName)
+	{
+		WearablePickableObject pickup = Pickup<WearablePickableObject>(name, PickableObject.PickableType.WEARABLE);
+		pickup.popupMessage = PopupMessage;
+		pickup.pickableItem = Child(name + "Item", pickup.transform);
+		Add<tk2dSprite>(pickup.pickableItem);
+		WearableItemAdventurer item = Add<WearableItemAdventurer>(pickup.pickableItem);
+		item.wearableType = type;
+		item.itemName = itemName;
+		item.setName = "ADVENTURER";
+		item.healthBonus = 10;
+		item.armorBonus = 1;
+		return pickup.gameObject;
+	}
+
+	/// <summary>Something bullets break; it drops coins.</summary>
+	static DestructableObject Destructible(string name, string tag, float size, int health, int score)
+	{
+		GameObject g = Engine.Prefab(name);
+		g.tag = tag;
+		g.transform.localScale = new Vector3(size, size, 1);
+		Add<tk2dSprite>(g);
+		Box(g, 1, 1, 1, true);
+		DestructableObject d = Add<DestructableObject>(g);
+		d.maxHealth = health;
+		d.scoreValue = score;
+		d.popupMessage = PopupMessage;
+		d.hurtSound = HurtSound;
+		d.deathSound = DeathSound;
+		d.normalItems.Add(Coin);
+		return d;
+	}
+
+	// ---- small helpers ----
+
+	static AudioClip Clip(string name)
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		clip.length = 0.5f;
+		return clip;
+	}
+
+	static GameObject Child(string name, Transform parent, float x = 0, float y = 0, float z = 0)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = parent;
+		g.transform.localPosition = new Vector3(x, y, z);
+		return g;
+	}
+
+	static tk2dTextMesh Text(string name, Transform parent, float x, float y, string text = "")
+	{
+		tk2dTextMesh mesh = Add<tk2dTextMesh>(Child(name, parent, x, y));
+		mesh.text = text;
+		return mesh;
+	}
+
+	static BoxCollider Box(GameObject g, float x, float y, float z, bool trigger)
+	{
+		BoxCollider box = g.AddComponent<BoxCollider>();
+		box.size = new Vector3(x, y, z);
+		box.isTrigger = trigger;
+		return box;
+	}
+
+	/// <summary>Adds a component as the editor does: serialized lists and arrays start empty, strings "".</summary>
+	static T Add<T>(GameObject g) where T : Component
+	{
+		T c = g.AddComponent<T>();
+		for (Type t = typeof(T); t != null && t != typeof(MonoBehaviour) && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) != null)
+					continue;
+				if (f.FieldType == typeof(string))
+					f.SetValue(c, "");
+				else if (f.FieldType.IsArray)
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
+		return c;
+	}
+}
