@@ -685,9 +685,9 @@ public class LevelBuilder : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.2f);
 		
-		// Hidden rooms are started before tiling because GenerateTiles closes every doorway left
+		// Hidden rooms are finished before tiling because GenerateTiles closes every doorway left
 		// open and then opens the one recorded in hiddenRoomEntry.
-		StartCoroutine(this.CreateHiddenRooms());
+		yield return StartCoroutine(this.CreateHiddenRooms());
 		
 		yield return new WaitForSeconds(0.2f);
 		
