@@ -25,6 +25,7 @@ public static class LevelScene
 
 	// Objects of the "Level" scene last built.
 	public static GameObject Player, MainCamera, QuestGiver, ExchangeWindow;
+	public static PauseButton Pause;
 	public static GameManager Manager;
 	public static LevelBuilder Builder;
 
@@ -140,6 +141,7 @@ public static class LevelScene
 		Manager.questProgressMesh = Text("QuestProgress", Manager.questText.transform, 0, -1);
 		Manager.questText.SetActive(false);
 		Manager.exchangeWindow = ExchangeWindow = MakeExchangeWindow(cam);
+		Pause = MakePauseScreen(cam);
 
 		GameObject black = Child("BlackSprite", cam, 0, 0, 2);
 		Add<tk2dSprite>(black).color = Color.black;
@@ -190,6 +192,35 @@ public static class LevelScene
 		accept.questDurationWindowMesh = Text("QuestTime", window, 0, 0);
 		script.questWindow.SetActive(false);
 		return giver;
+	}
+
+	/// <summary>The pause button on the HUD and its two screens: the player's numbers with the menu buttons, and the worn items.</summary>
+	static PauseButton MakePauseScreen(Transform cam)
+	{
+		GameObject button = Child("PauseButton", cam, 6, 4.5f, 1);
+		Box(button, 1, 1, 1, true);
+		Add<tk2dTextMesh>(button).text = "PAUSE";
+		PauseButton pause = Add<PauseButton>(button);
+		GameObject screen = pause.pauseScreen = Child("PauseScreen", cam, -4, 0, 3);
+		GameObject items = pause.pauseScreen2 = Child("PauseItems", cam, 3, 0, 3);
+		string[] stats = { "maxHP", "hp", "armor", "damage", "fireRate", "coins", "killed", "score", "lives", "level", "stage", "bulletRange", "bulletSpeed", "setBonusDescription" };
+		for (int i = 0; i < stats.Length; i++)
+			typeof(PauseButton).GetField(stats[i]).SetValue(pause, Text(stats[i], screen.transform, 0, 4 - 0.4f * i));
+		pause.headItem = ItemPanel("HeadItem", items.transform, -1.5f);
+		pause.chestItem = ItemPanel("ChestItem", items.transform, 1.5f);
+		GameObject menu = Child("MainMenuButton", screen.transform, 0, -3);
+		Box(menu, 3, 0.6f, 1, true);
+		Add<tk2dTextMesh>(menu).text = "MAIN MENU";
+		GoToMainMenuFromPause toMenu = Add<GoToMainMenuFromPause>(menu);
+		toMenu.sceneName = "MainMenu";
+		toMenu.pauseScreen = screen;
+		GameObject newGame = Child("NewGameButton", screen.transform, 0, -4);
+		Box(newGame, 3, 0.6f, 1, true);
+		Add<tk2dTextMesh>(newGame).text = "NEW GAME";
+		Add<CreateANewGame>(newGame).pauseScreen = screen;
+		screen.SetActive(false);
+		items.SetActive(false);
+		return pause;
 	}
 
 	static GameObject MakeExchangeWindow(Transform cam)
@@ -248,6 +279,12 @@ public static class LevelScene
 			Effects[effect] = Effect(effect);
 		Effects["BulletHit"].AddComponent<AudioSource>();
 		Add<BulletHit>(Effects["BulletHit"]);
+		// The traps' pooled fireball: flies by its velocity, hurts the player, passes other enemy bullets.
+		GameObject fireball = Effects["Fireball"];
+		fireball.tag = "enemyBullet";
+		fireball.AddComponent<Rigidbody>().useGravity = false;
+		Box(fireball, 0.5f, 0.5f, 1, true);
+		Add<BulletWithGunfire>(fireball);
 		PopupMessage = Popup<PopupMessageScript>("PopupMessage");
 		PopupMessage2 = Popup<PupupStaticMessageScript>("PopupMessage2");
 		BlackSprite = Engine.Prefab("BlackSprite");

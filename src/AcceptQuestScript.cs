@@ -77,13 +77,12 @@ public class AcceptQuestScript : AbstractPauseMenuButton {
 		quests.Add(new Quest{questDescription = "KILL 3 BATS", questDuration = 90, questMonsterName = "Bat" , questMonstersToKill = 3, questReward = 100});
 		quests.Add(new Quest{questDescription = "DESTROY 30 OBJECTS", questDuration = 90, questMonsterName = "decorations" , questMonstersToKill = 30, questReward = 75});
 		
-		// Stage 4 matches none of the ranged blocks, so it only gets the three common quests.
 		if (PlayerGameData.Instance.stageNumber <= 3)
 		{
 			quests.Add(new Quest{questDescription = "KILL 3 BERSERKERS", questDuration = 90, questMonsterName = "MeleeEnemy1" , questMonstersToKill = 3, questReward = 75});
 			quests.Add(new Quest{questDescription = "KILL 3 ORC ARCHERS", questDuration = 90, questMonsterName = "ShootingEnemy1" , questMonstersToKill = 3, questReward = 75});
 		}
-		if (PlayerGameData.Instance.stageNumber > 4 && PlayerGameData.Instance.stageNumber <= 7)
+		if (PlayerGameData.Instance.stageNumber > 3 && PlayerGameData.Instance.stageNumber <= 7)
 		{
 			
 			quests.Add(new Quest{questDescription = "KILL 3 SKELETON KNIGHTS", questDuration = 90, questMonsterName = "MeleeEnemy2" , questMonstersToKill = 3, questReward = 75});

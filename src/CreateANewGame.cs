@@ -9,6 +9,7 @@ public class CreateANewGame : AbstractPauseMenuButton {
 	{
 		// Player data is reset before the load so the new scene starts from fresh state.
 		PlayerGameData.Instance.Reset();
+		Time.timeScale = 1;
 		Application.LoadLevel(sceneName);
 	}
 }

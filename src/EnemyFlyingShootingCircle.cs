@@ -19,8 +19,7 @@ public class EnemyFlyingShootingCircle : EnemyFlying
     protected override void Start()
     {
         base.Start();
-        // The loop runs for as long as this object is active. Deactivating it in Kill stops the
-        // loop.
+        // The loop runs for as long as this object is active; a killed enemy fires no more.
         StartCoroutine(ShootingCoroutine());
     }    
 
@@ -55,9 +54,9 @@ public class EnemyFlyingShootingCircle : EnemyFlying
             // Damage is written to the prefab before each volley, so every copy made from it
             // carries the current value.
             bullet.GetComponent<EnemyBullet>().bulletDamage = CalcDamageToPlayer();
-            // Fires only within 10 units and only with a clear line: the first collider on the
-            // line must be the target itself.
-            if (distance < 10f)
+            // Fires only while alive, within 10 units and only with a clear line: the first collider
+            // on the line must be the target itself.
+            if (distance < 10f && isAlive)
                 if (Physics.Linecast(thisTransform.position, targetTransform.position, out hitInfo))
                     if (hitInfo.collider.transform == targetTransform)
                     {

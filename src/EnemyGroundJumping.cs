@@ -109,7 +109,7 @@ public class EnemyGroundJumping : EnemyAsbtract
         while (true)
         {
             yield return new WaitForSeconds(attackSpeed); 
-                        if (attacking)
+                        if (attacking && isAlive)
                         {
                             if (distance <= 1.7f && ydistance < 0.5f && counter >= attackSpeed)
                             {

@@ -196,7 +196,7 @@ public class EnemyGroungJumpingNew : EnemyAsbtract
             // coroutine starts.
             yield return new WaitForSeconds(attackSpeed);
 
-            if (attacking)
+            if (attacking && isAlive)
             {
                 //play sound effect of attack
                 if (audio.clip != shootAudio)

@@ -71,6 +71,7 @@ public class GameManager : MonoBehaviour
         set
         {
             score = value;
+            playerScore.text = string.Format("{0}", score.ToString());
             //calculate position and scale for exp bar
             if (curExp != null)
             {

@@ -24,13 +24,12 @@ public class MusicManager : MonoBehaviour {
 	}
 	
 	private IEnumerator PlayingLoop(){
-		// With a single track it loops for good; the yield does not end the coroutine, so the
-		// rotation loop below still runs.
+		// With a single track it loops for good.
 		if (tracks.Length == 1){
 			this.audio.loop = true;
 			this.audio.clip = tracks[0];
 			this.audio.Play();
-			yield return true;
+			yield break;
 		}
 		while(true){
 			this.audio.loop = true;

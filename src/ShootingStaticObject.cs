@@ -80,9 +80,6 @@ public class ShootingStaticObject : MonoBehaviour
         targetTransform = GameManager.Instance.player.transform;
         thisTransform = transform;
         mr = GetComponent<MeshRenderer>();
-        // The loop starts before isHorizontal is worked out below, so a first volley fired here
-        // uses the default horizontal setting.
-        StartCoroutine(ShootLoop());
 
         //sets the direction of the shooting
         Quaternion rot = thisTransform.rotation;
@@ -95,6 +92,7 @@ public class ShootingStaticObject : MonoBehaviour
             if ((int)thisTransform.rotation.eulerAngles.z != 180)
                 isHorizontal = false;
         }
+        StartCoroutine(ShootLoop());
 
         //change to opposite when it is opened or closed via palyerGameSettings
         audio.volume = PlayerGameData.Instance.isSoundOn ? 1 : 0;

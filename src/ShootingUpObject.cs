@@ -89,9 +89,6 @@ public class ShootingUpObject : MonoBehaviour
         targetTransform = GameManager.Instance.player.transform;
         thisTransform = transform;
         mr = GetComponent<MeshRenderer>();
-        // The loop starts before cannonPos is set below, so a first shot fired here uses the
-        // inspector value.
-        StartCoroutine(ShootLoop());
 
         //sets the direction of the shooting
         Quaternion rot = thisTransform.rotation;
@@ -116,6 +113,7 @@ public class ShootingUpObject : MonoBehaviour
         {
             cannonPos = CannonPosition.LEFT;
         }
+        StartCoroutine(ShootLoop());
 
         //change to opposite when it is opened or closed via palyerGameSettings
         audio.volume = PlayerGameData.Instance.isSoundOn ? 1 : 0;

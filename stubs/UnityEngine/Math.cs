@@ -92,20 +92,21 @@ namespace UnityEngine
 		{
 			get
 			{
-				float r12 = 2 * (y * z - w * x), ex, ey, ez;
-				if (Mathf.Abs(r12) > 0.99999f)
+				// Worked out in double, so a turn by whole right angles reads back whole (90, not 89.99999).
+				double x = this.x, y = this.y, z = this.z, w = this.w, r12 = 2 * (y * z - w * x), ex, ey, ez;
+				if (Math.Abs(r12) > 0.99999)
 				{
-					ex = -Mathf.Sign(r12) * 90;
-					ey = Mathf.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg;
+					ex = -Math.Sign(r12) * 90;
+					ey = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)) * (180 / Math.PI);
 					ez = 0;
 				}
 				else
 				{
-					ex = Mathf.Asin(-r12) * Mathf.Rad2Deg;
-					ey = Mathf.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-					ez = Mathf.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
+					ex = Math.Asin(-r12) * (180 / Math.PI);
+					ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * (180 / Math.PI);
+					ez = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * (180 / Math.PI);
 				}
-				return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
+				return new Vector3(Mathf.Repeat((float)ex, 360), Mathf.Repeat((float)ey, 360), Mathf.Repeat((float)ez, 360));
 			}
 			set { this = Euler(value); }
 		}

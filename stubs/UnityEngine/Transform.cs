@@ -59,7 +59,13 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return parentRef == null ? localRotation : parentRef.rotation * localRotation; }
-			set { localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
+			set
+			{
+				// The engine keeps rotations of unit length: what is set is normalized, a zero quaternion is no turn.
+				float m = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+				value = m < 1e-5f ? Quaternion.identity : new Quaternion(value.x / m, value.y / m, value.z / m, value.w / m);
+				localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value;
+			}
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }

@@ -1,0 +1,60 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NextLevelTests : GameTest
+{
+	// Walks into the opened door and clicks the next-level button the menu shows in mid-screen.
+	static void TakeTheDoor()
+	{
+		LevelScene.Player.transform.position = Engine.ActiveComponents<GotoNextLevelScript>().Single().transform.position;
+		Engine.RunFrames(2);
+		Assert.Equal(0, Time.timeScale);
+		Assert.Single(Engine.ActiveComponents<GotoNextLevelButtonScript>());
+		Input.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+		Engine.RunFrames(1);
+		Assert.Equal("LevelCompleted", Application.loadedLevelName);
+		Assert.Equal(1, Time.timeScale);
+		PlayerPrefs.Reload();
+	}
+
+	[Fact]
+	public void TheKeyOpensTheDoorAndTheNextLevelKeepsTheProgress()
+	{
+		GameManager gm = NewRun.Level(d => { d.score = 4000; d.bestScore = 10; });
+		NewRun.Pick(LevelScene.Key);
+		NewRun.Pick(LevelScene.DamageBoost);
+		NewRun.Seconds(2);
+		Assert.Empty(Engine.ActiveComponents<ClosedDoorScript>());
+		TakeTheDoor();
+		Assert.Equal(new[] { 2, 4000, 4000 }, new[] { PlayerPrefs.GetInt("stageNumber"), PlayerPrefs.GetInt("bestScore"), GameCenterManager.scores["rhlb01"] });
+		Assert.Equal(new[] { "DamageBoost", "" }, new[] { PlayerPrefs.GetString("inventoryItem0"), PlayerPrefs.GetString("inventoryItem1") });
+		int elapsed = PlayerPrefs.GetInt("inventoryItemTime0");
+		Assert.True(elapsed > 0);
+
+		Application.LoadLevel("Level");
+		Engine.Frame();
+		gm = GameManager.Instance;
+		for (int i = 0; i < 600 && gm.inventory.Count == 0; i++) Engine.Frame();
+		Assert.Equal(new[] { "DamageBoost" }, gm.inventory.Select(item => item.name));
+		Assert.Equal(elapsed + 1 + Time.deltaTime, gm.inventory[0].GetComponent<DamageBoostOverTime>().TimeElapsed, 3);
+		Assert.True(gm.activeBonuses.isAttackBonusActive);
+		Assert.False(gm.hasKey);
+		Assert.Equal("4000", gm.playerScore.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void WithoutTheKeyTheDoorWaitsForTheLastEnemyAndAnUnbeatenBestScoreStays()
+	{
+		GameManager gm = NewRun.Level(d => { d.score = 50; d.bestScore = 900; });
+		PlayerPrefs.SetInt("bestScore", 900);
+		NewRun.Seconds(2.5f);
+		Assert.Single(Engine.ActiveComponents<ClosedDoorScript>());
+		gm.enemyCurCount = 0;
+		NewRun.Seconds(2);
+		Assert.Empty(Engine.ActiveComponents<ClosedDoorScript>());
+		TakeTheDoor();
+		Assert.Equal(new[] { 900, 50 }, new[] { PlayerPrefs.GetInt("bestScore"), PlayerPrefs.GetInt("score") });
+	}
+}

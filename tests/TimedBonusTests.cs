@@ -1,0 +1,102 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TimedBonusTests : GameTest
+{
+	// Loot prefabs as LevelScene makes its key: a small falling box with the pickup script.
+	static GameObject Item<P>(string name, PickableObject.PickableType type = PickableObject.PickableType.DISAPPEAR_IMMEDIATE) where P : PickableObject
+	{
+		GameObject g = Engine.Prefab(name);
+		g.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+		g.AddComponent<tk2dSprite>();
+		g.AddComponent<Rigidbody>();
+		g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 2);
+		P pickup = g.AddComponent<P>();
+		pickup.pickableType = type;
+		NormalPickableObject normal = pickup as NormalPickableObject;
+		if (normal != null) { normal.itemName = name; normal.popupMessage = LevelScene.PopupMessage; }
+		return g;
+	}
+
+	static GameObject Timed<P, B>(string name, float totalTime, string setName = "") where P : PickableObject where B : AbstractOverTimePickableActionBehaviour
+	{
+		GameObject g = Item<P>(name, PickableObject.PickableType.DISAPPEAR_OVER_TIME);
+		B timed = g.AddComponent<B>();
+		timed.timer = LevelScene.Timer;
+		timed.totalTime = totalTime;
+		timed.setName = setName;
+		return g;
+	}
+
+	static string[] Names(GameManager gm) { return gm.inventory.Select(i => i.name).ToArray(); }
+
+	[Fact]
+	public void PickupsHealAddALifeGiveTheKeyAndRunATimedSwiftness()
+	{
+		GameManager gm = NewRun.Level(d => d.hitPoints = 95);
+		MovementDetails movement = LevelScene.Player.GetComponent<RaycastCharacterController>().movement;
+		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
+		NewRun.Pick(Item<LevelUpDrop>("LevelUpDrop"));
+		NewRun.Pick(LevelScene.Key);
+		NewRun.Pick(Timed<SwiftnessDrop, SwiftnessOverTime>("Swiftness", 3));
+
+		Assert.Equal(new[] { "105", "4" }, new[] { gm.playerHealth.text, gm.playerLives.text });
+		Assert.True(gm.hasKey);
+		Assert.Equal(new[] { "Key", "Swiftness" }, Names(gm));
+		Assert.Equal(6f, movement.drag);
+		GameObject icon = gm.inventory[1];
+		GameObject timer = icon.GetComponent<SwiftnessOverTime>().timer;
+		Assert.Equal("1", timer.GetComponent<tk2dTextMesh>().text);
+		Assert.Equal(icon.transform.position.x + icon.transform.lossyScale.x, timer.transform.position.x);
+
+		NewRun.Seconds(2.1f);
+		Assert.Equal(1.15f, movement.drag);
+		Assert.Equal(new[] { "Key" }, Names(gm));
+		Assert.True(timer == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TimedItemsEndUnlessTheWornSetMatchesRestartWhenPickedAgainAndCloseUp()
+	{
+		GameManager gm = NewRun.Level(d => d.hitPoints = 40);
+		WallDetails wall = LevelScene.Player.GetComponent<RaycastCharacterController>().wall;
+		GameObject fog = new GameObject("Fog");
+		gm.headCloth.GetComponent<WearableItem>().setName = gm.bodyCloth.GetComponent<WearableItem>().setName = "MIDAS";
+		NewRun.Pick(Timed<NormalPickableObject, CoinValueDoubledOverTime>("Gold", 2, "MIDAS"));
+		NewRun.Pick(Timed<NormalPickableObject, RegenerationOverTime>("Regeneration", 2));
+		NewRun.Pick(Timed<NormalPickableObject, StickyHandsOverTime>("StickyHands", 2));
+		GameObject vision = Timed<NormalPickableObject, ClearVisionOverTime>("ClearVision", 4);
+		NewRun.Pick(vision);
+		Assert.Equal("ClearVision", Names(gm)[3]);
+		Assert.False(fog.activeSelf);
+		Assert.True(gm.activeBonuses.isGoldBonusActive);
+		Assert.Equal(0f, wall.wallSlideGravityFactor);
+
+		NewRun.Seconds(1.2f);
+		Assert.Equal(new[] { "ClearVision" }, Names(gm));
+		Assert.Equal(gm.upperLeftCorner.transform.position.y - 6, gm.inventory[0].transform.position.y);
+		Assert.True(gm.activeBonuses.isGoldBonusActive);
+		Assert.Equal(0.33f, wall.wallSlideGravityFactor);
+		int healed = gm.HitPoints;
+		Assert.InRange(healed, 42, 44);
+
+		NewRun.Pick(vision);
+		NewRun.Seconds(2);
+		Assert.Single(gm.inventory);
+		Assert.False(fog.activeSelf);
+		NewRun.Seconds(2);
+		Assert.Empty(gm.inventory);
+		Assert.True(fog.activeSelf);
+		Assert.Equal(healed, gm.HitPoints);
+
+		NewRun.Pick(Timed<NormalPickableObject, StoneSkinOverTime>("StoneSkin", 2));
+		Assert.Equal(150, gm.HitPoints);
+		NewRun.Seconds(1.2f);
+		Assert.Equal(100, gm.HitPoints);
+		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
+		Assert.Equal(100, gm.HitPoints);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
