@@ -377,6 +377,8 @@ namespace UnityEngine
 			foreach (Pair p in now)
 			{
 				if (old.Contains(p)) continue;
+				// A side that an earlier message of this step deactivated has left the scene: its pairs get nothing.
+				if (!p.a.gameObject.activeInHierarchy || !p.b.gameObject.activeInHierarchy) continue;
 				if (p.trigger)
 				{
 					Deliver(p.a, "OnTriggerEnter", p.b, p.b);

@@ -1,0 +1,70 @@
+using UnityEngine;
+using Xunit;
+
+public class AchievementTests : GameTest
+{
+	[Fact]
+	public void AchievementsAreSubmittedOnceCompleteAndQuestsAddBountyHunterProgress()
+	{
+		GameCenterManager.achievements.Clear();
+		GameCenterManager.scores.Clear();
+		GameCenterManager.achievements["Bounty_Hunter"] = 20;
+		PlayerGameData data = PlayerGameData.Instance;
+		// A quest taken earlier: one melee enemy to kill.
+		NewLevel.Start(() =>
+		{
+			data.isQuestActive = true;
+			data.questMonsterName = "MeleeEnemy1";
+			data.questMonstersToKill = 1;
+			data.questDuration = 90;
+			data.questReward = 75;
+		});
+		MyGameCenterWrapper wrapper = LevelScene.Manager.gameCenterWrapper;
+		var banners = IOSNotificationController.instance.banners;
+
+		wrapper.PostAchievement("Collectionaire", 40);
+		Assert.Equal(40f, GameCenterManager.getAchievementProgress("Collectionaire"));
+		Assert.Empty(banners);
+		wrapper.PostAchievement("First_steps");
+		wrapper.PostAchievement("First_steps", 50);
+		Assert.Equal(100f, GameCenterManager.getAchievementProgress("First_steps"));
+		Assert.Equal(new[] { "Achievement unlocked!: First steps" }, banners);
+
+		GameObject enemy = (GameObject)Object.Instantiate(LevelScene.Enemy, NewLevel.Player.transform.position + new Vector3(2, 0, 0), Quaternion.identity);
+		enemy.GetComponent<DestructableObject>().maxHealth = 1;
+		Engine.RunFrames(2);
+		NewLevel.Hold("left shift", 15);
+		Assert.False(data.isQuestActive);
+		Assert.Equal(30f, GameCenterManager.getAchievementProgress("Bounty_Hunter"));
+		Assert.Equal(1, Singletone<GooglePlayManager>.instance.achievementSteps["achievement_bounty_hunter"]);
+		Assert.Equal(75, LevelScene.Manager.Coins);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ClickingTheLoginButtonConnects()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(0, 0, -10);
+		GameObject button = new GameObject("Login");
+		button.transform.position = new Vector3(4, -2, 0);
+		BoxCollider box = button.AddComponent<BoxCollider>();
+		box.size = new Vector3(3, 1, 1);
+		box.isTrigger = true;
+		button.AddComponent<GPSLogin>();
+		GooglePlayConnection connection = Singletone<GooglePlayConnection>.instance;
+
+		// The screen is 1024 x 768 over a camera 10 units high: 76.8 pixels a unit.
+		Input.Click(new Vector3(512, 384, 0));
+		Engine.RunFrames(60);
+		Assert.False(connection.isConnected);
+		Input.Click(new Vector3(512 + 4 * 76.8f, 384 - 2 * 76.8f, 0));
+		Engine.RunFrames(20);
+		Assert.False(connection.isConnected);
+		Engine.RunFrames(20);
+		Assert.True(connection.isConnected);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
