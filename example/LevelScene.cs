@@ -133,6 +133,7 @@ public static class LevelScene
 		Manager.curExp.dimensions = new Vector2(40, 20);
 		Manager.lowHpFog = Add<tk2dSprite>(Child("LowHpFog", cam, 0, 0, 1));
 		Manager.lowHpFog.gameObject.SetActive(false);
+		Add<tk2dSprite>(Child("Fog", cam, 0, 0, 1));
 		Manager.onHitSpriteAlerter = Add<tk2dSprite>(Child("OnHitAlerter", cam, 0, 0, 1));
 		Manager.onHitSpriteAlerter.gameObject.SetActive(false);
 		Manager.questText = Child("QuestText", cam, 4, 4);

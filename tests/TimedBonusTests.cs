@@ -62,7 +62,7 @@ public class TimedBonusTests : GameTest
 	{
 		GameManager gm = NewRun.Level(d => d.hitPoints = 40);
 		WallDetails wall = LevelScene.Player.GetComponent<RaycastCharacterController>().wall;
-		GameObject fog = new GameObject("Fog");
+		GameObject fog = GameObject.Find("Fog");
 		gm.headCloth.GetComponent<WearableItem>().setName = gm.bodyCloth.GetComponent<WearableItem>().setName = "MIDAS";
 		NewRun.Pick(Timed<NormalPickableObject, CoinValueDoubledOverTime>("Gold", 2, "MIDAS"));
 		NewRun.Pick(Timed<NormalPickableObject, RegenerationOverTime>("Regeneration", 2));

@@ -47,7 +47,7 @@ public class WearableTests : GameTest
 	public void PickedWearablesAreWornOrExchangedAndPutBackOnTheNextLevel()
 	{
 		StartLevel();
-		GameObject fog = new GameObject("Fog");
+		GameObject fog = GameObject.Find("Fog");
 		GameObject fireBullet = Engine.Prefab("FireBullet");
 		LevelScene.AdventurerArmor.GetComponent<WearablePickableObject>().pickableItem.GetComponent<WearableItem>().bullet = fireBullet;
 

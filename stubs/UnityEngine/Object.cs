@@ -138,6 +138,8 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			// Messages are not sent to inactive objects.
+			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (Component c in components.ToArray())
 				if (!c.destroyed && c is MonoBehaviour) received |= Engine.Call(c, methodName, value);
