@@ -46,7 +46,8 @@ public class QuestTests : GameTest
 		Assert.Equal(-1, giver.transform.localScale.x);
 		Assert.True(Shows("FIND HIDDEN ROOM") && Shows("100 COINS") && Shows("90 SECONDS"));
 
-		Click(giver.GetComponentInChildren<AcceptQuestScript>().transform.position);
+		Menus.Click(giver.GetComponentInChildren<AcceptQuestScript>());
+		Engine.Frame();
 		Assert.True(data.isQuestActive);
 		Assert.False(giver.questWindow.activeSelf);
 		Assert.True(gm.questText.activeSelf);
@@ -147,14 +148,5 @@ public class QuestTests : GameTest
 		Assert.True(explainer.exlamationIcon.activeSelf && giver.exlamationIcon.activeSelf);
 		Assert.True(explainer.tiledIconSprite.color.a > 1 && giver.tiledIconSprite.color.a > 1 && room.GetComponent<tk2dTiledSprite>().color.a > 1);
 		Assert.Empty(Engine.Exceptions);
-	}
-
-	static void Click(Vector3 world)
-	{
-		Camera cam = Camera.main;
-		Vector3 c = cam.transform.position;
-		float height = 2 * cam.orthographicSize, width = height * Screen.width / Screen.height;
-		Input.Click(new Vector3(((world.x - c.x) / width + 0.5f) * Screen.width, ((world.y - c.y) / height + 0.5f) * Screen.height, 0));
-		Engine.Frame();
 	}
 }

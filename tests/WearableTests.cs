@@ -74,7 +74,8 @@ public class WearableTests : GameTest
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal("ADVENTURER HAT", gm.exchangeWindow.transform.FindChild("NewItem").FindChild("title_box").FindChild("itemName").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(oldHat, gm.headCloth);
-		Click(GameObject.Find("TakeItemButton").transform.position);
+		Menus.Click(GameObject.Find("TakeItemButton").transform);
+		Engine.Frame();
 		Assert.False(gm.exchangeWindow.activeSelf);
 		Assert.Equal(1, Time.timeScale);
 		Assert.NotEqual(oldHat, gm.headCloth);
@@ -142,14 +143,5 @@ public class WearableTests : GameTest
 				Assert.Equal(10 * item.itemLevel, item.healthBonus);
 			}
 		}
-	}
-
-	static void Click(Vector3 world)
-	{
-		Camera cam = Camera.main;
-		Vector3 c = cam.transform.position;
-		float height = 2 * cam.orthographicSize, width = height * Screen.width / Screen.height;
-		Input.Click(new Vector3(((world.x - c.x) / width + 0.5f) * Screen.width, ((world.y - c.y) / height + 0.5f) * Screen.height, 0));
-		Engine.Frame();
 	}
 }
