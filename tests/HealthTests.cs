@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>A new game as the menu starts it (saved progress changed by edit), run until the level is built.</summary>
 static class NewRun
 {
-	public static GameManager Level(Action<PlayerGameData> edit = null)
+	public static GameManager Level(Action<PlayerGameData> edit = null, int seed = 7)
 	{
-		UnityEngine.Random.seed = 7;
+		UnityEngine.Random.seed = seed;
 		LevelScene.Install();
 		PlayerGameData.Instance.Reset();
 		if (edit != null) edit(PlayerGameData.Instance);

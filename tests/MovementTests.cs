@@ -9,12 +9,7 @@ static class NewLevel
 
 	public static void Start(System.Action beforeLoad = null)
 	{
-		Random.seed = 3;
-		LevelScene.Install();
-		PlayerGameData.Instance.Reset();
-		if (beforeLoad != null) beforeLoad();
-		Engine.LoadScene("Level");
-		LevelScene.RunUntilBuilt();
+		NewRun.Level(data => { if (beforeLoad != null) beforeLoad(); }, 3);
 		Engine.RunFrames(30);
 	}
 
