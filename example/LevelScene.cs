@@ -558,11 +558,11 @@ public static class LevelScene
 
 	// ---- small helpers ----
 
-	static AudioClip Clip(string name)
+	public static AudioClip Clip(string name, float length = 0.5f)
 	{
 		AudioClip clip = new AudioClip();
 		clip.name = name;
-		clip.length = 0.5f;
+		clip.length = length;
 		return clip;
 	}
 

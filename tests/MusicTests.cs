@@ -16,18 +16,10 @@ public class MusicTests : GameTest
 		return source;
 	}
 
-	static AudioClip Track(string name)
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		clip.length = 10;
-		return clip;
-	}
-
 	[Fact]
 	public void TracksPlayInTurnEachLoopedFor25sThenLeftToFinish()
 	{
-		List<AudioClip> tracks = new List<AudioClip> { Track("A"), Track("B"), Track("C") };
+		List<AudioClip> tracks = new List<AudioClip> { LevelScene.Clip("A", 10), LevelScene.Clip("B", 10), LevelScene.Clip("C", 10) };
 		AudioSource music = Music(tracks.ToArray());
 		Assert.Equal(0.7f, music.volume);
 		AudioClip first = music.clip;
@@ -55,7 +47,7 @@ public class MusicTests : GameTest
 	{
 		PlayerGameData.Instance.isMusicOn = false;
 		PlayerGameData.Instance.SaveData();
-		AudioClip only = Track("Only");
+		AudioClip only = LevelScene.Clip("Only", 10);
 		AudioSource music = Music(only);
 		Assert.Equal(0f, music.volume);
 		for (int second = 1; second <= 100; second++)
@@ -66,7 +58,7 @@ public class MusicTests : GameTest
 
 		// The start is random: over a few starts more than one track comes first.
 		HashSet<string> firsts = new HashSet<string>();
-		for (int i = 0; i < 20; i++) firsts.Add(Music(Track("A"), Track("B"), Track("C")).clip.name);
+		for (int i = 0; i < 20; i++) firsts.Add(Music(LevelScene.Clip("A", 10), LevelScene.Clip("B", 10), LevelScene.Clip("C", 10)).clip.name);
 		Assert.True(firsts.Count > 1);
 	}
 }
