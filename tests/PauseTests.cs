@@ -5,6 +5,7 @@ public class PauseTests : GameTest
 {
 	PlayerGameData data;
 
+	// A level with the hat (and chestItem) worn, paused by a click on PAUSE.
 	void StartLevel(string chestItem)
 	{
 		LevelScene.Install();
@@ -22,6 +23,8 @@ public class PauseTests : GameTest
 		Engine.LoadScene("Level");
 		LevelScene.RunUntilBuilt();
 		LevelScene.Manager.Coins = 57;
+		Menus.Click(LevelScene.Pause);
+		Engine.Frame();
 	}
 
 	static string Text(GameObject screen, string path) { return screen.transform.Find(path).GetComponent<tk2dTextMesh>().text; }
@@ -36,8 +39,6 @@ public class PauseTests : GameTest
 	public void PauseShowsThePlayerAndWornItemsAndMainMenuLeavesWithTheSavedData()
 	{
 		StartLevel("");
-		Menus.Click(LevelScene.Pause);
-		Engine.Frame();
 		PauseButton pause = LevelScene.Pause;
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(pause.pauseScreen.activeInHierarchy && pause.pauseScreen2.activeInHierarchy);
@@ -62,8 +63,6 @@ public class PauseTests : GameTest
 	public void AFullSetShowsItsBonusAndNewGameStartsARunningLevel()
 	{
 		StartLevel("AdventurerArmor");
-		Menus.Click(LevelScene.Pause);
-		Engine.Frame();
 		PauseButton pause = LevelScene.Pause;
 		Assert.Equal("YOU CAN SEE MUCH FURTHER NOW!", pause.setBonusDescription.text);
 		Assert.Equal("ADVENTURER ARMOR", Text(pause.chestItem, "title_box/itemName"));
