@@ -209,6 +209,12 @@ public static class LevelScene
 			typeof(PauseButton).GetField(stats[i]).SetValue(pause, Text(stats[i], screen.transform, 0, 4 - 0.4f * i));
 		pause.headItem = ItemPanel("HeadItem", items.transform, -1.5f);
 		pause.chestItem = ItemPanel("ChestItem", items.transform, 1.5f);
+		GameObject resume = Child("ResumeButton", screen.transform, 0, -2);
+		Box(resume, 3, 0.6f, 1, true);
+		Add<tk2dTextMesh>(resume).text = "RESUME";
+		ResumeFromPause toGame = Add<ResumeFromPause>(resume);
+		toGame.pauseScreen = screen;
+		toGame.pauseScreen2 = items;
 		GameObject menu = Child("MainMenuButton", screen.transform, 0, -3);
 		Box(menu, 3, 0.6f, 1, true);
 		Add<tk2dTextMesh>(menu).text = "MAIN MENU";

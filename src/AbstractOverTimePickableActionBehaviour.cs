@@ -34,11 +34,7 @@ abstract public class AbstractOverTimePickableActionBehaviour : MonoBehaviour
 	IEnumerator OnTimeElapsed ()
 	{
 		while (true) {
-			// Ticks are one second apart, so 1 is added per tick; with totalTime 5 and deltaTime
-			// 0.016, the fifth tick reaches 5.08 and ends.
-			this.timeElapsed += Time.deltaTime + 1;
-			
-			if (this.timeElapsed > this.totalTime) {
+			if (this.timeElapsed >= this.totalTime) {
 				OnElapsedAction ();
 				// Remove before reordering so the remaining items close the gap.
 				GameManager.Instance.inventory.Remove (this.gameObject);
@@ -50,6 +46,8 @@ abstract public class AbstractOverTimePickableActionBehaviour : MonoBehaviour
 			timerText.text = ((int)(totalTime - timeElapsed)).ToString ();
 			
 			yield return new WaitForSeconds (1.0f);
+			// Ticks are one second apart, so 1 is added after each; with totalTime 5 the fifth tick ends it.
+			this.timeElapsed += 1;
 		}
 	}
 	

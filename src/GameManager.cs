@@ -168,9 +168,8 @@ public class GameManager : MonoBehaviour
         set
         {
             coins = value;
-            // The achievement fires only when coins land exactly on 100. Jumping past 100 in one
-            // add skips it.
-            if (coins == 100)
+            // The achievement is posted once coins reach 100, also when one add jumps past it.
+            if (coins >= 100)
             {
                 Debug.Log("NWCWATTO");
                 gameCenterWrapper.PostAchievement("NWCWATTO", 100);

@@ -161,12 +161,12 @@ public class PlayerGameData : MonoBehaviour
 		float waitTimeShort = 5;
 		float waitTime = waitTimeBasic;
 		// The loop keeps going while the answer is still 0, so "REMIND" keeps it alive and the
-		// other answers end it.
+		// other answers end it, also one given during the wait.
 		while (wasAlreadyRated == 0)
 		{
 			yield return new WaitForSeconds(waitTime);
 			//Do not show pop-up during menu, loading and credits screens
-			if (Application.loadedLevel != 2 && Application.loadedLevel != 6)
+			if (wasAlreadyRated == 0 && Application.loadedLevel != 2 && Application.loadedLevel != 6)
 			{
 				IOSRateUsPopUp rate = IOSRateUsPopUp.Create( "Like this game?", "Please rate to support future updates!" );
 				rate.addEventListener( "complete", onRatePopUpClose );

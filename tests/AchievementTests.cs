@@ -13,6 +13,7 @@ public class AchievementTests : GameTest
 		// A quest taken earlier: one melee enemy to kill.
 		NewLevel.Start(() =>
 		{
+			data.coins = 99;
 			data.isQuestActive = true;
 			data.questMonsterName = "MeleeEnemy1";
 			data.questMonstersToKill = 1;
@@ -37,7 +38,8 @@ public class AchievementTests : GameTest
 		Assert.False(data.isQuestActive);
 		Assert.Equal(30f, GameCenterManager.getAchievementProgress("Bounty_Hunter"));
 		Assert.Equal(1, Singletone<GooglePlayManager>.instance.achievementSteps["achievement_bounty_hunter"]);
-		Assert.Equal(75, LevelScene.Manager.Coins);
+		Assert.Equal(174, LevelScene.Manager.Coins);
+		Assert.Equal(100f, GameCenterManager.getAchievementProgress("NWCWATTO"));
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -37,7 +37,7 @@ public class NextLevelTests : GameTest
 		gm = GameManager.Instance;
 		for (int i = 0; i < 600 && gm.inventory.Count == 0; i++) Engine.Frame();
 		Assert.Equal(new[] { "DamageBoost" }, gm.inventory.Select(item => item.name));
-		Assert.Equal(elapsed + 1 + Time.deltaTime, gm.inventory[0].GetComponent<DamageBoostOverTime>().TimeElapsed, 3);
+		Assert.Equal(elapsed, gm.inventory[0].GetComponent<DamageBoostOverTime>().TimeElapsed);
 		Assert.True(gm.activeBonuses.isAttackBonusActive);
 		Assert.False(gm.hasKey);
 		Assert.Equal("4000", gm.playerScore.text);

@@ -51,6 +51,12 @@ public class PauseTests : GameTest
 				Text(pause.headItem, "score_box/levelValue"), Text(pause.headItem, "score_box/bounusName") });
 		Assert.Equal("BODY", Text(pause.chestItem, "title_box/itemName"));
 
+		ClickOnPause("ResumeButton");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(pause.pauseScreen.activeSelf || pause.pauseScreen2.activeSelf);
+		Menus.Click(pause);
+		Engine.Frame();
+
 		data.kills = 40;
 		ClickOnPause("MainMenuButton");
 		Assert.Equal(1f, Time.timeScale);

@@ -93,6 +93,8 @@ public class SettingsTests : GameTest
 		Engine.RunFrames(5 * 60 + 2);
 		Popup().Answer(IOSDialogResult.RATED);
 		Assert.Equal(1, SavedAnswer());
+		Engine.RunFrames(300 * 60 + 2);
+		Assert.Null(Popup());
 
 		// Declined on a fresh install: asked no more, on the next start either.
 		PlayerPrefs.DeleteAll();

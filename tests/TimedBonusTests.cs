@@ -39,7 +39,7 @@ public class TimedBonusTests : GameTest
 		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
 		NewRun.Pick(Item<LevelUpDrop>("LevelUpDrop"));
 		NewRun.Pick(LevelScene.Key);
-		NewRun.Pick(Timed<SwiftnessDrop, SwiftnessOverTime>("Swiftness", 3));
+		NewRun.Pick(Timed<SwiftnessDrop, SwiftnessOverTime>("Swiftness", 10));
 
 		Assert.Equal(new[] { "105", "4" }, new[] { gm.playerHealth.text, gm.playerLives.text });
 		Assert.True(gm.hasKey);
@@ -47,10 +47,12 @@ public class TimedBonusTests : GameTest
 		Assert.Equal(6f, movement.drag);
 		GameObject icon = gm.inventory[1];
 		GameObject timer = icon.GetComponent<SwiftnessOverTime>().timer;
-		Assert.Equal("1", timer.GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("10", timer.GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(icon.transform.position.x + icon.transform.lossyScale.x, timer.transform.position.x);
 
-		NewRun.Seconds(2.1f);
+		NewRun.Seconds(9.9f);
+		Assert.Equal(new[] { "Key", "Swiftness" }, Names(gm));
+		NewRun.Seconds(0.2f);
 		Assert.Equal(1.15f, movement.drag);
 		Assert.Equal(new[] { "Key" }, Names(gm));
 		Assert.True(timer == null);
@@ -74,13 +76,13 @@ public class TimedBonusTests : GameTest
 		Assert.True(gm.activeBonuses.isGoldBonusActive);
 		Assert.Equal(0f, wall.wallSlideGravityFactor);
 
-		NewRun.Seconds(1.2f);
+		NewRun.Seconds(2.2f);
 		Assert.Equal(new[] { "ClearVision" }, Names(gm));
 		Assert.Equal(gm.upperLeftCorner.transform.position.y - 6, gm.inventory[0].transform.position.y);
 		Assert.True(gm.activeBonuses.isGoldBonusActive);
 		Assert.Equal(0.33f, wall.wallSlideGravityFactor);
 		int healed = gm.HitPoints;
-		Assert.InRange(healed, 42, 44);
+		Assert.InRange(healed, 44, 46);
 
 		NewRun.Pick(vision);
 		NewRun.Seconds(2);
@@ -93,7 +95,7 @@ public class TimedBonusTests : GameTest
 
 		NewRun.Pick(Timed<NormalPickableObject, StoneSkinOverTime>("StoneSkin", 2));
 		Assert.Equal(150, gm.HitPoints);
-		NewRun.Seconds(1.2f);
+		NewRun.Seconds(2.2f);
 		Assert.Equal(100, gm.HitPoints);
 		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
 		Assert.Equal(100, gm.HitPoints);
