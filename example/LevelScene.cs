@@ -1,5 +1,5 @@
-// The editor's part of the game, made in code: the scenes in build order, the "Level" scene as its
-// scene file would hold it, and the prefabs and resources it refers to. Art is blank placeholders.
+// The editor's part of the game, made in code: the scenes in build order, each as its scene file
+// would hold it, and the prefabs and resources they refer to. Art is blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,11 +14,13 @@ public static class LevelScene
 	public const float Cell = 2;
 
 	// Prefabs and clips (made by Install).
-	public static GameObject StartRoom, Room, StepRoom, HiddenRoom, BossRoom;
+	public static GameObject StartRoom, Room, StepRoom, HiddenRoom;
+	/// <summary>The boss rooms of stages 3, 7 and 11, each holding its boss and the exit door.</summary>
+	public static readonly List<GameObject> BossRooms = new List<GameObject>();
 	public static LevelObjects Theme;
 	public static GameObject Enemy, Coin, Key, DamageBoost, Timer, AdventurerHat, AdventurerArmor, Decoration, Chest;
 	public static GameObject ClosedDoor, OpenedDoor, NextLevelMenu;
-	public static GameObject PlayerBullet, PopupMessage, PopupMessage2, ActiveCheckpoint, InactiveCheckpoint, BlackSprite, StartupPlayerData;
+	public static GameObject PlayerBullet, BossBullet, PopupMessage, PopupMessage2, ActiveCheckpoint, InactiveCheckpoint, BlackSprite, StartupPlayerData;
 	public static AudioClip HurtSound, DeathSound, LvlUpSound, MenuSelection, ShotSound;
 	/// <summary>Blank effect prefabs by name (GameManager's and the object pools').</summary>
 	public static readonly Dictionary<string, GameObject> Effects = new Dictionary<string, GameObject>();
@@ -29,7 +31,7 @@ public static class LevelScene
 	public static GameManager Manager;
 	public static LevelBuilder Builder;
 
-	/// <summary>Names the scenes, makes the prefabs and resources, and registers the "Level" scene.</summary>
+	/// <summary>Names the scenes, makes the prefabs and resources, and registers each scene's builder.</summary>
 	public static void Install()
 	{
 		Engine.Scenes.Clear();
@@ -42,7 +44,20 @@ public static class LevelScene
 		Engine.ResourceFiles["Wearable/Head/AdventurerHat"] = AdventurerHat;
 		Engine.ResourceFiles["Wearable/Chest/AdventurerArmor"] = AdventurerArmor;
 		Engine.ResourceFiles["Items/DamageBoost"] = DamageBoost;
+		Engine.SceneBuilders["Intro_1"] = BuildIntro;
+		Engine.SceneBuilders["MainMenu"] = BuildMainMenu;
 		Engine.SceneBuilders["Level"] = Build;
+		Engine.SceneBuilders["LevelCompleted"] = () => { BuildScores(); Item<MenuItemSript>("NextStage", "NEXT STAGE", 0, -3, "Level"); };
+		Engine.SceneBuilders["GameOver"] = () => { BuildScores(); Item<MenuItemScriptSceneDependant>("MainMenu", "MAIN MENU", 0, -3, "MainMenu"); };
+	}
+
+	/// <summary>A mouse press at the screen point where the main camera (orthographic) sees the object.</summary>
+	public static void Click(Component target)
+	{
+		Camera cam = Camera.main;
+		Vector3 d = target.transform.position - cam.transform.position;
+		float h = 2 * cam.orthographicSize, w = h * Screen.width / Screen.height;
+		Input.Click(new Vector3((d.x / w + 0.5f) * Screen.width, (d.y / h + 0.5f) * Screen.height, 0));
 	}
 
 	/// <summary>Runs frames until LevelBuilder has switched the player's controller on; returns the frames run.</summary>
@@ -56,6 +71,86 @@ public static class LevelScene
 			frames++;
 		}
 		return frames;
+	}
+
+	// ---- the menu scenes ----
+
+	/// <summary>Intro_1: the music kept across scenes, the intro text and the blinking skip item.</summary>
+	static void BuildIntro()
+	{
+		MenuCamera();
+		Music().gameObject.AddComponent<DontDestrOnLoadScript>();
+		IntroAnimatedText intro = Add<IntroAnimatedText>(new GameObject("Intro"));
+		intro.textBounds = Add<tk2dSlicedSprite>(new GameObject("TextBounds"));
+		intro.introText = Text("IntroText", null, 0, 0, "INTRO TEXT");
+		intro.blackSprite = Add<tk2dSprite>(Child("BlackSprite", null, 0, 0, -1));
+		intro.blackSprite.color = Color.black;
+		intro.nextSceneName = "MainMenu";
+		Item<MainMenuFromIntroScript>("Skip", "SKIP", 0, -4, "MainMenu");
+	}
+
+	/// <summary>MainMenu: its music, the game items, the music and sound switches, the scores screen and the game services.</summary>
+	static void BuildMainMenu()
+	{
+		MenuCamera();
+		AudioSource music = Music();
+		Item<ContinueMenuItemScript>("Continue", "CONTINUE", 0, 4, "Level").GetComponent<tk2dTextMesh>().color = new Color(0.5f, 0.5f, 0.5f, 1);
+		Item<CreateANewGame>("NewGame", "NEW GAME", 0, 3);
+		Item<MenuItemSript>("Scores", "SCORES", 0, 2, "GameOver");
+		MenuItemSetMusicOn musicOn = Item<MenuItemSetMusicOn>("MusicOn", "MUSIC ON", -4, 0);
+		MenuItemSetMusicOff musicOff = Item<MenuItemSetMusicOff>("MusicOff", "MUSIC OFF", -4, -1);
+		MenuItemSetSoundOn soundOn = Item<MenuItemSetSoundOn>("SoundOn", "SOUND ON", 4, 0);
+		MenuItemSetSoundOff soundOff = Item<MenuItemSetSoundOff>("SoundOff", "SOUND OFF", 4, -1);
+		musicOn.onButton = musicOff.onButton = musicOn.GetComponent<tk2dTextMesh>();
+		musicOn.offButton = musicOff.offButton = musicOff.GetComponent<tk2dTextMesh>();
+		soundOn.onButton = soundOff.onButton = soundOn.GetComponent<tk2dTextMesh>();
+		soundOn.offButton = soundOff.offButton = soundOff.GetComponent<tk2dTextMesh>();
+		musicOn.musicSource = musicOff.musicSource = music;
+		Item<GPSAchievments>("Achievements", "ACHIEVEMENTS", -4, -3);
+		Item<GPSLeaderboards>("Leaderboards", "LEADERBOARDS", 0, -3);
+		Item<GPSLogin>("Login", "LOGIN", 4, -3);
+	}
+
+	/// <summary>LevelCompleted's and GameOver's counters: the player's level, coins and best score.</summary>
+	static void BuildScores()
+	{
+		MenuCamera();
+		Type[] counters = { typeof(LevelAnimator), typeof(CoinsAnimator), typeof(BestScoreAnimator) };
+		string[] prefixes = { "LEVEL: ", "COINS: ", "BEST SCORE: " };
+		for (int i = 0; i < counters.Length; i++)
+		{
+			GameObject g = Child(counters[i].Name, null, 0, 2 - i);
+			Add<tk2dTextMesh>(g);
+			AbstractScoreAnimator counter = (AbstractScoreAnimator)g.AddComponent(counters[i]);
+			counter.prefixText = prefixes[i];
+			counter.animationTime = 1;
+		}
+	}
+
+	static void MenuCamera()
+	{
+		GameObject cam = Child("Main Camera", null, 0, 0, -10);
+		cam.tag = "MainCamera";
+		Add<Camera>(cam);
+	}
+
+	static AudioSource Music()
+	{
+		GameObject music = new GameObject("MusicManager");
+		AudioSource source = music.AddComponent<AudioSource>();
+		Add<MusicManager>(music).tracks = new[] { Clip("MenuTheme", 60) };
+		return source;
+	}
+
+	/// <summary>A clickable text item.</summary>
+	static T Item<T>(string name, string text, float x, float y, string sceneName = "") where T : Component
+	{
+		GameObject g = Child(name, null, x, y);
+		Box(g, 3, 0.8f, 1, true);
+		Add<tk2dTextMesh>(g).text = text;
+		T item = Add<T>(g);
+		if (sceneName != "") typeof(T).GetField("sceneName").SetValue(item, sceneName);
+		return item;
 	}
 
 	// ---- the "Level" scene ----
@@ -158,7 +253,7 @@ public static class LevelScene
 		foreach (List<GameObject> rooms in new[] { Builder.easyRoomPrefabs, Builder.normalRoomPrefabs, Builder.hardRoomPrefabs, Builder.allRoomPrefabs })
 			rooms.AddRange(new[] { Room, StepRoom });
 		Builder.hiddenRoomPrefabs.Add(HiddenRoom);
-		for (int i = 0; i < 3; i++) Builder.bossRoomPrefabs.Add(BossRoom);
+		Builder.bossRoomPrefabs.AddRange(BossRooms);
 		foreach (List<GameObject> enemies in new[] { Builder.enemyPrefabs, Builder.hardEnemyPrefabs, Builder.nightmareEnemyPrefabs, Builder.ultraNightmareEnemyPrefabs })
 			enemies.Add(Enemy);
 		for (int i = 0; i < 4; i++) Builder.levelObjects.Add(Theme);
@@ -369,10 +464,7 @@ public static class LevelScene
 		Add<tk2dSprite>(OpenedDoor);
 		Box(OpenedDoor, 1, 1, 4, true);
 		Add<GotoNextLevelScript>(OpenedDoor).gotoNextLevelMenu = NextLevelMenu;
-		ClosedDoor = Engine.Prefab("Door");
-		ClosedDoor.transform.localScale = OpenedDoor.transform.localScale;
-		Add<tk2dSprite>(ClosedDoor);
-		Add<ClosedDoorScript>(ClosedDoor).openedDoor = OpenedDoor;
+		ClosedDoor = MakeDoor(Engine.Prefab("Door"));
 
 		Theme = Add<LevelObjects>(Engine.Prefab("Theme"));
 		foreach (FieldInfo field in typeof(LevelObjects).GetFields())
@@ -385,7 +477,7 @@ public static class LevelScene
 		Theme.decorations.Add(Decoration);
 
 		// Map cells: blank tiles # ^ v > < =, doorways l r u d, player spawn S, enemy E,
-		// decoration D, checkpoint K.
+		// decoration D, checkpoint K, exit door X.
 		StartRoom = RoomPrefab("StartRoom",
 			"#vvvvvvvvvv#",
 			">..........<",
@@ -407,14 +499,31 @@ public static class LevelScene
 			">..........<",
 			"l.D.E.^.E.Kr",
 			"#^^^^^^^^^^#");
-		// The side room of boss stages (3, 7, 11): empty of any boss here.
-		BossRoom = RoomPrefab("BossRoom",
-			"#vvvvvvvvvv#",
-			">..........<",
-			">..........<",
-			">..........<",
-			"l...D..D...r",
-			"#^^^^^^^^^^#");
+		// The boss rooms of stages 3, 7 and 11 (LevelBuilder places no door on those stages).
+		BossRooms.Clear();
+		BossBullet = Engine.Prefab("BossBullet");
+		BossBullet.tag = "enemyBullet";
+		BossBullet.AddComponent<AudioSource>();
+		BossBullet.AddComponent<Rigidbody>().useGravity = false;
+		Box(BossBullet, 0.3f, 0.3f, 1, true);
+		Add<EnemyBulletFX>(BossBullet);
+		RazorBossController razor = Boss<RazorBossController>("Razor", -3);
+		razor.bullet = BossBullet;
+		razor.gun1Transform = Child("Gun1", razor.transform, 0.8f, 0.3f).transform;
+		razor.gun2Transform = Child("Gun2", razor.transform, 0.8f, -0.3f).transform;
+		razor.shootAudio = Clip("RazorShot");
+		SkullBossController skull = Boss<SkullBossController>("Skull", 1);
+		skull.bullet = BossBullet;
+		skull.eye1 = Child("Eye1", skull.transform, 0.5f, 0.3f).transform;
+		skull.eye2 = Child("Eye2", skull.transform, -0.5f, 0.3f).transform;
+		skull.flyingAudioSource = skull.shootAudioSource = skull.audio;
+		skull.flyingClip = Clip("SkullFlying");
+		skull.attackClip = Clip("SkullAttack");
+		YettiBossController yetti = Boss<YettiBossController>("Yetti", -3);
+		yetti.runningAudioSource = yetti.roarAudioSource = yetti.audio;
+		yetti.runningClip = Clip("YettiRunning");
+		yetti.runningRoarClip = Clip("YettiRunningRoar");
+		yetti.attackingRoarClip = Clip("YettiAttackingRoar");
 		HiddenRoom = RoomPrefab("HiddenRoom",
 			"#vvvvvv#",
 			">......<",
@@ -465,6 +574,7 @@ public static class LevelScene
 				else if (c == 'E') CellObject("EnemySpawn", room, at, "generatingEnemies");
 				else if (c == 'D') CellObject("DecorationSpawn", room, at, "generatingDecorations");
 				else if (c == 'K') MakeCheckpoint(Child("Checkpoint", room.transform, at.x, at.y));
+				else if (c == 'X') MakeDoor(Child("Door", room.transform, at.x, at.y));
 				else throw new ArgumentException("room map cell '" + c + "'");
 			}
 		return room;
@@ -487,6 +597,46 @@ public static class LevelScene
 		Add<tk2dSprite>(tile);
 		Box(tile, 1, 1, 4, false);
 		return tile;
+	}
+
+	static GameObject MakeDoor(GameObject g)
+	{
+		g.transform.localScale = OpenedDoor.transform.localScale;
+		Add<tk2dSprite>(g);
+		Add<ClosedDoorScript>(g).openedDoor = OpenedDoor;
+		return g;
+	}
+
+	/// <summary>A boss room with its boss at height y, whose loot holds the key, and the exit door.</summary>
+	static T Boss<T>(string name, float y) where T : MonoBehaviour
+	{
+		GameObject room = RoomPrefab(name + "BossRoom",
+			"#vvvvvvvvvv#",
+			">..........<",
+			">..........<",
+			">..........<",
+			"l.D......X.r",
+			"#^^^^^^^^^^#");
+		BossRooms.Add(room);
+		bool flying = y > 0;
+		DestructableObject boss = Destructible(name + "Boss", "enemy", 1, 70, 5000);
+		boss.transform.parent = room.transform;
+		boss.transform.localPosition = new Vector3(Cell / 2, y, 0);
+		BoxCollider box = boss.GetComponent<BoxCollider>();
+		box.size = new Vector3(1.6f, 1.8f, 1);
+		box.isTrigger = flying;
+		Rigidbody body = boss.gameObject.AddComponent<Rigidbody>();
+		body.useGravity = !flying;
+		body.drag = flying ? 3 : 0;
+		boss.rareItems.Add(Key);
+		boss.rarelDropChance = 0;
+		// The boss's animator controller starts alive and moving.
+		Animator animator = boss.gameObject.AddComponent<Animator>();
+		animator.SetBool("isAlive", true);
+		animator.SetBool("isMoving", true);
+		T controller = Add<T>(boss.gameObject);
+		typeof(T).GetField("animator").SetValue(controller, animator);
+		return controller;
 	}
 
 	static GameObject MakeCheckpoint(GameObject g)

@@ -1,4 +1,4 @@
-// The start: loads the "Level" scene of a new game, runs its frames with the keys typed on standard
+// The start: loads the first scene, runs its frames with the keys and clicks typed on standard
 // input, and after each command prints what the screen shows, as text.
 using System;
 using System.Globalization;
@@ -6,20 +6,18 @@ using UnityEngine;
 
 static class Program
 {
-	const string Help = "commands: left N | right N | down N | jump | fire N | wait N | quit (N frames, default 1)";
+	const string Help = "commands: left N | right N | down N | jump | fire N | wait N | click NAME | quit (N frames, default 1)";
 
 	static int reportedExceptions;
 
 	static void Main(string[] args)
 	{
-		// An optional seed makes the level and the game's rolls repeat.
+		// An optional seed makes the levels and the game's rolls repeat.
 		if (args.Length > 0)
 			UnityEngine.Random.seed = int.Parse(args[0]);
 		LevelScene.Install();
-		// A new game, as the main menu's "new game" starts it.
-		PlayerGameData.Instance.Reset();
-		Engine.LoadScene("Level");
-		Console.WriteLine("level built in " + LevelScene.RunUntilBuilt() + " frames; " + Help);
+		Engine.LoadScene(LevelScene.SceneNames[0]);
+		Console.WriteLine(Help);
 		Print();
 
 		string line;
@@ -30,6 +28,20 @@ static class Program
 				continue;
 			if (words[0] == "quit")
 				return;
+			if (words[0] == "click" && words.Length > 1)
+			{
+				// The object's name as typed, case kept.
+				GameObject target = GameObject.Find(line.Trim().Substring(5).Trim());
+				if (target == null)
+					Console.WriteLine("no active object named " + line.Trim().Substring(5).Trim());
+				else
+				{
+					LevelScene.Click(target.transform);
+					Engine.Frame();
+					Print();
+				}
+				continue;
+			}
 			KeyCode key;
 			switch (words[0])
 			{

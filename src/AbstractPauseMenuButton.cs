@@ -40,8 +40,9 @@ public abstract class AbstractPauseMenuButton : MonoBehaviour {
                 if (hit.transform.name == name)
 				{
 
-                    // The sound uses the player's AudioSource, replacing any clip it had.
-                    if ((GameManager.Instance.player.audio != null) && (selectionAudio != null))
+                    // The sound uses the player's AudioSource, replacing any clip it had; a menu scene
+                    // has no player.
+                    if ((GameManager.Instance.player != null) && (GameManager.Instance.player.audio != null) && (selectionAudio != null))
                     {
                         GameManager.Instance.player.audio.clip = selectionAudio;
                         GameManager.Instance.player.audio.Play();

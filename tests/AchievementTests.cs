@@ -46,23 +46,15 @@ public class AchievementTests : GameTest
 	[Fact]
 	public void ClickingTheLoginButtonConnects()
 	{
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(0, 0, -10);
-		GameObject button = new GameObject("Login");
-		button.transform.position = new Vector3(4, -2, 0);
-		BoxCollider box = button.AddComponent<BoxCollider>();
-		box.size = new Vector3(3, 1, 1);
-		box.isTrigger = true;
-		button.AddComponent<GPSLogin>();
+		LevelScene.Install();
+		Engine.LoadScene("MainMenu");
 		GooglePlayConnection connection = Singletone<GooglePlayConnection>.instance;
 
-		// The screen is 1024 x 768 over a camera 10 units high: 76.8 pixels a unit.
-		Input.Click(new Vector3(512, 384, 0));
+		// The middle of the screen holds no item.
+		Input.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 		Engine.RunFrames(60);
 		Assert.False(connection.isConnected);
-		Input.Click(new Vector3(512 + 4 * 76.8f, 384 - 2 * 76.8f, 0));
+		LevelScene.Click(Menus.Find<GPSLogin>("Login"));
 		Engine.RunFrames(20);
 		Assert.False(connection.isConnected);
 		Engine.RunFrames(20);

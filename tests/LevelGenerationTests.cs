@@ -21,7 +21,7 @@ public class LevelGenerationTests : GameTest
 
 	static GameObject PrefabOf(GameObject room)
 	{
-		return new[] { LevelScene.StartRoom, LevelScene.Room, LevelScene.StepRoom, LevelScene.BossRoom, LevelScene.HiddenRoom }.First(p => p.name + "(Clone)" == room.name);
+		return new[] { LevelScene.StartRoom, LevelScene.Room, LevelScene.StepRoom, LevelScene.HiddenRoom }.Concat(LevelScene.BossRooms).First(p => p.name + "(Clone)" == room.name);
 	}
 
 	/// <summary>World positions of a placed room's markers, taken from its prefab, in the prefab's order.</summary>
@@ -76,7 +76,7 @@ public class LevelGenerationTests : GameTest
 			Assert.True(joined(main[i - 1], main[i]));
 		Assert.NotEmpty(side);
 		Assert.All(side, s => Assert.Contains(main, m => joined(m, s)));
-		Assert.Equal(bossStage, side.Exists(s => s.name == "BossRoom(Clone)"));
+		Assert.Equal(bossStage, side.Exists(s => s.name == "RazorBossRoom(Clone)"));
 		Assert.Single(hidden);
 		Assert.Single(scene, g => g.name == "HiddenRoom(Clone)");
 		Assert.Contains(side, s => joined(s, hidden[0]));
@@ -107,13 +107,13 @@ public class LevelGenerationTests : GameTest
 		}
 
 		// An enemy on every enemy marker, at the stage's level.
-		List<GameObject> enemies = scene.Where(g => g.tag == "enemy").ToList();
+		List<GameObject> enemies = scene.Where(g => g.tag == "enemy" && !g.name.Contains("Boss")).ToList();
 		List<Vector3> enemyMarks = rooms.SelectMany(r => Markers(r, "generatingEnemies")).Select(m => m.Value).ToList();
 		Assert.Equal(enemyMarks.Count, enemies.Count);
 		Assert.All(enemyMarks, m => Assert.Single(enemies, e => Near(e.transform.position, m, C)));
 		FieldInfo level = typeof(EnemyAsbtract).GetField("enemyLevel", BindingFlags.NonPublic | BindingFlags.Instance);
 		Assert.All(enemies, e => Assert.Equal(stage, level.GetValue(e.GetComponent<EnemyAsbtract>())));
-		Assert.Equal(enemies.Count, LevelScene.Manager.enemyTotalCount);
+		Assert.Equal(enemies.Count + (bossStage ? 1 : 0), LevelScene.Manager.enemyTotalCount);
 
 		// The exit door stands on a decoration marker, except on the boss stage.
 		List<GameObject> exits = scene.Where(g => g.name == "Door(Clone)").ToList();

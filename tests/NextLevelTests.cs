@@ -32,7 +32,8 @@ public class NextLevelTests : GameTest
 		int elapsed = PlayerPrefs.GetInt("inventoryItemTime0");
 		Assert.True(elapsed > 0);
 
-		Application.LoadLevel("Level");
+		LevelScene.Click(Menus.Find<Transform>("NextStage"));
+		Assert.InRange(Menus.FramesUntilLoad(), 30, 32);
 		Engine.Frame();
 		gm = GameManager.Instance;
 		for (int i = 0; i < 600 && gm.inventory.Count == 0; i++) Engine.Frame();

@@ -23,7 +23,7 @@ public class PauseTests : GameTest
 		Engine.LoadScene("Level");
 		LevelScene.RunUntilBuilt();
 		LevelScene.Manager.Coins = 57;
-		Menus.Click(LevelScene.Pause);
+		LevelScene.Click(LevelScene.Pause);
 		Engine.Frame();
 	}
 
@@ -31,7 +31,7 @@ public class PauseTests : GameTest
 
 	void ClickOnPause(string button)
 	{
-		Menus.Click(LevelScene.Pause.pauseScreen.transform.Find(button));
+		LevelScene.Click(LevelScene.Pause.pauseScreen.transform.Find(button));
 		Engine.Frame();
 	}
 
@@ -54,7 +54,7 @@ public class PauseTests : GameTest
 		ClickOnPause("ResumeButton");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(pause.pauseScreen.activeSelf || pause.pauseScreen2.activeSelf);
-		Menus.Click(pause);
+		LevelScene.Click(pause);
 		Engine.Frame();
 
 		data.kills = 40;

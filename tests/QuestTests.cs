@@ -46,7 +46,7 @@ public class QuestTests : GameTest
 		Assert.Equal(-1, giver.transform.localScale.x);
 		Assert.True(Shows("FIND HIDDEN ROOM") && Shows("100 COINS") && Shows("90 SECONDS"));
 
-		Menus.Click(giver.GetComponentInChildren<AcceptQuestScript>());
+		LevelScene.Click(giver.GetComponentInChildren<AcceptQuestScript>());
 		Engine.Frame();
 		Assert.True(data.isQuestActive);
 		Assert.False(giver.questWindow.activeSelf);

@@ -4,23 +4,15 @@ using Xunit;
 
 public class ScoreScreenTests : GameTest
 {
-	static T Counter<T>(string prefix) where T : AbstractScoreAnimator
-	{
-		GameObject g = new GameObject(typeof(T).Name);
-		g.AddComponent<tk2dTextMesh>();
-		T animator = g.AddComponent<T>();
-		animator.prefixText = prefix;
-		animator.animationTime = 1;
-		return animator;
-	}
-
 	[Fact]
 	public void CountersRollUpFromZeroToTheStoredValues()
 	{
 		PlayerGameData.Instance.level = 7;
 		PlayerGameData.Instance.coins = 80;
 		PlayerPrefs.SetInt("bestScore", 4200);
-		AbstractScoreAnimator[] counters = { Counter<LevelAnimator>("LEVEL: "), Counter<CoinsAnimator>("COINS: "), Counter<BestScoreAnimator>("BEST: ") };
+		LevelScene.Install();
+		Engine.LoadScene("LevelCompleted");
+		AbstractScoreAnimator[] counters = { Menus.Find<LevelAnimator>("LevelAnimator"), Menus.Find<CoinsAnimator>("CoinsAnimator"), Menus.Find<BestScoreAnimator>("BestScoreAnimator") };
 		int[] finals = { 7, 80, 4200 };
 		List<int>[] shown = { new List<int>(), new List<int>(), new List<int>() };
 		for (int frame = 0; frame < 75; frame++)

@@ -13,26 +13,15 @@ public class SettingsTests : GameTest
 	void LoadSettings()
 	{
 		LevelScene.Install();
-		Engine.SceneBuilders["MainMenu"] = () =>
-		{
-			Menus.Camera();
-			GameObject manager = new GameObject("MusicManager");
-			music = manager.AddComponent<AudioSource>();
-			manager.AddComponent<MusicManager>().tracks = new[] { new AudioClip() };
-			musicOn = Menus.Item<MenuItemSetMusicOn>("MUSIC ON", 3);
-			musicOff = Menus.Item<MenuItemSetMusicOff>("MUSIC OFF", 2);
-			soundOn = Menus.Item<MenuItemSetSoundOn>("SOUND ON", 1);
-			soundOff = Menus.Item<MenuItemSetSoundOff>("SOUND OFF", 0);
-			musicOn.onButton = musicOff.onButton = musicOn.GetComponent<tk2dTextMesh>();
-			musicOn.offButton = musicOff.offButton = musicOff.GetComponent<tk2dTextMesh>();
-			soundOn.onButton = soundOff.onButton = soundOn.GetComponent<tk2dTextMesh>();
-			soundOn.offButton = soundOff.offButton = soundOff.GetComponent<tk2dTextMesh>();
-			musicOn.musicSource = musicOff.musicSource = music;
-		};
 		Engine.LoadScene("MainMenu");
+		music = GameObject.Find("MusicManager").audio;
+		musicOn = GameObject.Find("MusicOn").GetComponent<MenuItemSetMusicOn>();
+		musicOff = GameObject.Find("MusicOff").GetComponent<MenuItemSetMusicOff>();
+		soundOn = GameObject.Find("SoundOn").GetComponent<MenuItemSetSoundOn>();
+		soundOff = GameObject.Find("SoundOff").GetComponent<MenuItemSetSoundOff>();
 	}
 
-	static void ClickAndWait(Component item) { Menus.Click(item); Engine.RunFrames(35); }
+	static void ClickAndWait(Component item) { LevelScene.Click(item); Engine.RunFrames(35); }
 
 	[Fact]
 	public void MusicAndSoundSwitchesSaveTheirFlagsForTheNextStart()

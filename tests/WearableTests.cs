@@ -74,7 +74,7 @@ public class WearableTests : GameTest
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal("ADVENTURER HAT", gm.exchangeWindow.transform.FindChild("NewItem").FindChild("title_box").FindChild("itemName").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(oldHat, gm.headCloth);
-		Menus.Click(GameObject.Find("TakeItemButton").transform);
+		LevelScene.Click(GameObject.Find("TakeItemButton").transform);
 		Engine.Frame();
 		Assert.False(gm.exchangeWindow.activeSelf);
 		Assert.Equal(1, Time.timeScale);
