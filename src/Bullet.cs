@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's bullet, taken from the playerBullets pool; it goes back to the pool after
-/// bulletLifeTime seconds or when it hits anything but the player.
+/// bulletLifeTime seconds or when it hits a wall or something it damages; other triggers it passes.
 /// </summary>
 public class Bullet : MonoBehaviour
 {
@@ -20,7 +20,7 @@ public class Bullet : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject != GameManager.Instance.player)
+        if (other.gameObject != GameManager.Instance.player && (!other.isTrigger || other.GetComponent<AbstractDestructableObject>() != null))
             BackToPool();
     }
 

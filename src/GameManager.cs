@@ -577,6 +577,7 @@ public class GameManager : MonoBehaviour
         HitPoints = PlayerGameData.Instance.defaultHitPoints;  
 
         player.transform.position = currentCheckpoint.transform.position;
+        player.transform.rotation = Quaternion.identity;
     }
 
     public void UpdateCheckpoint(GameObject newCheckpoint)

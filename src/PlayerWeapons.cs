@@ -73,8 +73,6 @@ public class PlayerWeapons : MonoBehaviour
 	void Update ()
 	{
 		bulletCounter = bulletCounter + Time.deltaTime;
-		// The spawn offset uses the direction from before this frame's input.
-		bulletPos = (float) direction; 
 		
 		if (Input.GetAxis ("Horizontal") > 0.5f) {
 			controller.characterInput.x = 1;
@@ -85,6 +83,7 @@ public class PlayerWeapons : MonoBehaviour
 			controller.characterInput.x = -1;
 			direction = -1;
 		}
+		bulletPos = (float) direction; 
 		
 		if (Input.GetAxis ("Vertical") < -0.5f) {
 			controller.characterInput.y = -1;

@@ -120,7 +120,12 @@ public class RaycastCharacterController : MonoBehaviour
 			FallThroughTimer -= dt;
 
 		Vector3 center = transform.position + centerOffset;
-		climbing = OnLadder(center) && (characterInput.y > 0 || (!grounded && (climbing || characterInput.y < 0)));
+		LadderCollider ladder = OnLadder(center);
+		bool mounting = !climbing;
+		climbing = ladder != null && (characterInput.y > 0 || (!grounded && (climbing || characterInput.y < 0)));
+		// Sideways input leaves a ladder that dismounts with the arrows, unless it lets the character move sideways.
+		if (climbing && characterInput.x != 0 && ladder.control.dismountWithArrows && !ladder.control.canMoveSideWays)
+			climbing = false;
 		bool crouching = grounded && !climbing && characterInput.y < 0;
 
 		// Input pulls x toward the walk or run speed with the acceleration; any speed beyond that
@@ -142,6 +147,8 @@ public class RaycastCharacterController : MonoBehaviour
 			} else {
 				velocity.y = characterInput.y * movement.walkSpeed;
 			}
+			if (!ladder.control.canMoveSideWays)
+				velocity.x = 0;
 		} else if (grounded && !crouching && characterInput.jumpButtonDown) {
 			velocity.y = jumpVelocity;
 		} else {
@@ -151,6 +158,9 @@ public class RaycastCharacterController : MonoBehaviour
 		}
 
 		Vector3 move = new Vector3(velocity.x * dt, velocity.y * dt, 0);
+		// A ladder that snaps to its middle puts the character there as it gets on.
+		if (climbing && mounting && ladder.control.snapToMiddle)
+			move.x = ladder.collider.bounds.center.x - center.x;
 
 		// Sideways: toward the move, or toward the input when standing still.
 		float side = move.x != 0 ? Mathf.Sign(move.x) : (characterInput.x != 0 ? Mathf.Sign(characterInput.x) : 0);
@@ -279,13 +289,13 @@ public class RaycastCharacterController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Is a LadderCollider just above the feet?
+	/// The LadderCollider just above the feet, or null.
 	/// </summary>
-	private bool OnLadder(Vector3 center) {
+	private LadderCollider OnLadder(Vector3 center) {
 		foreach (Collider other in Physics.OverlapSphere(center - new Vector3(0, extents.y - 0.03f, 0), 0.02f)) {
 			if (other.GetComponent<LadderCollider>() != null)
-				return true;
+				return other.GetComponent<LadderCollider>();
 		}
-		return false;
+		return null;
 	}
 }

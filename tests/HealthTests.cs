@@ -71,6 +71,7 @@ public class HealthTests : GameTest
 		Assert.Equal(new[] { "2", "100" }, new[] { gm.playerLives.text, gm.playerHealth.text });
 		Assert.False(gm.lowHpFog.gameObject.activeSelf);
 		Assert.True(Vector3.Distance(touched.transform.position, player.position) < 0.5f);
+		Assert.Equal(Quaternion.identity, player.rotation);
 		Assert.Empty(Engine.Exceptions);
 	}
 

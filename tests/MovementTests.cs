@@ -104,6 +104,14 @@ public class MovementTests : GameTest
 		Assert.False(brick.myRenderer.enabled);
 		Assert.True(brick);
 
+		// Ladder (defaults): climbed from a walk, the character is put on its middle and keeps there.
+		LadderCollider ladder = Block<LadderCollider>(x + 2, floorY + 0.7f, 1, 3);
+		ladder.control = ladder.gameObject.AddComponent<LadderControl>();
+		NewLevel.Hold("right", 20);
+		NewLevel.Hold("up", 30);
+		Assert.True(Player.transform.position.y > floorY + 1);
+		Assert.Equal(x + 2, Player.transform.position.x, 3);
+
 		// RespawnPoint: once stood on, Respawn puts the character there.
 		RespawnPoint point = Block<RespawnPoint>(x + 3, floorY, 1, 1);
 		point.respawnPositionOffset = new Vector3(0, 2, 0);

@@ -49,7 +49,9 @@ public class ShootingTests : GameTest
 		Assert.Single(Engine.ActiveComponents<Coin>());
 		Assert.Equal(20, bullets.objStack.Count);
 
-		// Facing left, the shot flies left.
+		// Turned left as it fires, the shot starts and flies left, past the quest giver's zone into the chest behind it.
+		LevelScene.QuestGiver.transform.position = Player.transform.position - new Vector3(2.5f, 0, 0);
+		tk2dSprite chest = ((GameObject)Object.Instantiate(LevelScene.Chest, LevelScene.QuestGiver.transform.position, Quaternion.identity)).GetComponent<tk2dSprite>();
 		Engine.RunFrames(25);
 		Input.Press("left");
 		NewLevel.Hold("left shift", 1);
@@ -57,6 +59,9 @@ public class ShootingTests : GameTest
 		bullet = Engine.ActiveComponents<Bullet>()[0].gameObject;
 		Assert.Equal(-15f, bullet.rigidbody.velocity.x);
 		Assert.Equal(1f, bullet.transform.localScale.x);
+		Assert.True(bullet.transform.position.x < Player.transform.position.x);
+		Engine.RunFrames(15);
+		Assert.True(chest.color.g < 1);
 		Assert.Empty(Engine.Exceptions);
 	}
 

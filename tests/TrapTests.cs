@@ -89,6 +89,9 @@ public class TrapTests : GameTest
 		Assert.True(Arena.RunUntil(() => GameManager.Instance.Lives == 2, 240));
 		Assert.Equal(100, Arena.HP);
 		Assert.Equal(Vector3.zero, Arena.Player.transform.position);
+		// A kill box on the way costs a life like the pit.
+		Arena.Block(1.5f, 0, 1, 1, typeof(KillBox));
+		Assert.True(Arena.RunUntil(() => GameManager.Instance.Lives == 1, 120));
 		Assert.Empty(Engine.Exceptions);
 	}
 
