@@ -173,6 +173,9 @@ public abstract class AbstractDestructableObject : MonoBehaviour
            destructionEffect = Instantiate(destructionEffect, transform.position, Quaternion.identity) as GameObject;
        }
        
+       // A boss's animator reads isAlive each frame: false stops it and leads to its death.
+       if (GetComponent<Animator>() != null)
+           GetComponent<Animator>().SetBool("isAlive", false);
        GameManager.Instance.IncreaseScore(scoreValue);
        audio.clip = deathSound;
        audio.loop = false;

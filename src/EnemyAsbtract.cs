@@ -57,8 +57,6 @@ public abstract class EnemyAsbtract : MonoBehaviour, IEnemy
         // throws.
         enemyScript.OnHitActionEvent += OnHitAction;
 
-        enemyScript.OnKillActionEvent += OnKillAction;
-
         audio.volume = PlayerGameData.Instance.isSoundOn ? 1 : 0;
 
         hitInfo = new RaycastHit();
@@ -71,6 +69,9 @@ public abstract class EnemyAsbtract : MonoBehaviour, IEnemy
         // Awake runs before Start, so an override of Attack must not use fields set in Start
         // before its first yield.
         StartCoroutine(Attack());
+        // Subscribed before the destructible's own OnKillAction (in its Start), so the dying enemy
+        // is counted off before the key roll.
+        gameObject.GetComponent<AbstractDestructableObject>().OnKillActionEvent += OnKillAction;
     }
 
     // Update is called once per frame

@@ -128,7 +128,8 @@ public class SkullBossController : MonoBehaviour
         Vector3 eyePosDif = new Vector3(0, 0, -0.5f);
         while (true)
         {
-            // Fires only with a clear line to the player; otherwise rechecks every 0.1 second.
+            // Fires only with a clear line to the player; otherwise rechecks every 0.1 second. A
+            // dead boss fires no more.
             if (Physics.Linecast(myTransform.position, playerTransform.position, out hitInfo))
             {
                 if (hitInfo.collider.transform == playerTransform)
@@ -137,6 +138,8 @@ public class SkullBossController : MonoBehaviour
                     // dodge.
                     Vector3 curPlayerPosition = playerTransform.position;
                     yield return new WaitForSeconds(attackSpeed);
+                    if (!animator.GetBool("isAlive"))
+                        yield break;
                     GameObject shot;
                     // Eye offset of -0.5 in z spawns the bullet in front of the boss.
                     shot = Instantiate(bullet, eye1.position + eyePosDif, Quaternion.identity) as GameObject;
@@ -145,6 +148,8 @@ public class SkullBossController : MonoBehaviour
 
                     curPlayerPosition = playerTransform.position;
                     yield return new WaitForSeconds(attackSpeed);
+                    if (!animator.GetBool("isAlive"))
+                        yield break;
                     shot = Instantiate(bullet, eye2.position + eyePosDif, Quaternion.identity) as GameObject;
                     shot.rigidbody.AddForce(Vector3.Normalize(curPlayerPosition - (eye2.position + eyePosDif)) * bulletVelocity);
                     shootAudioSource.Play();

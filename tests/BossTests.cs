@@ -5,16 +5,41 @@ using Object = UnityEngine.Object;
 
 public class BossTests : GameTest
 {
-	/// <summary>A boss prefab; its animator starts as the boss's animator controller does: alive and moving.</summary>
+	/// <summary>A boss prefab that bullets can kill; its animator starts as the boss's animator controller does: alive and moving.</summary>
 	static T Boss<T>(bool flying) where T : MonoBehaviour
 	{
 		GameObject g = Arena.Body("enemy", flying, 1.6f, 1.8f);
 		Animator animator = g.AddComponent<Animator>();
 		animator.SetBool("isAlive", true);
 		animator.SetBool("isMoving", true);
+		DestructableObject d = g.AddComponent<DestructableObject>();
+		d.popupMessage = LevelScene.PopupMessage;
+		d.normalItems = d.rareItems = d.epicItems = new List<GameObject>();
+		d.enemySprite = new List<tk2dSprite>();
 		T boss = g.AddComponent<T>();
 		typeof(T).GetField("animator").SetValue(boss, animator);
 		return boss;
+	}
+
+	/// <summary>The player walks right shooting the boss dead: isAlive is false, and for the 2 s it stays it runs, fires and hurts no more.</summary>
+	static void ShootDeadAndWatch(GameObject boss)
+	{
+		Input.Press(KeyCode.RightArrow);
+		Input.Press(KeyCode.LeftShift);
+		Assert.True(Arena.RunUntil(() => !boss.collider.enabled, 120));
+		Input.Release(KeyCode.RightArrow);
+		Input.Release(KeyCode.LeftShift);
+		Assert.False(boss.GetComponent<Animator>().GetBool("isAlive"));
+		List<EnemyBulletFX> shots = Engine.ActiveComponents<EnemyBulletFX>();
+		int hp = Arena.HP;
+		for (int i = 0; i < 110; i++)
+		{
+			Engine.Frame();
+			Assert.Equal(0, boss.rigidbody.velocity.x);
+			Assert.All(Engine.ActiveComponents<EnemyBulletFX>(), s => Assert.Contains(s, shots));
+		}
+		if (shots.Count == 0) Assert.Equal(hp, Arena.HP);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	static Transform Point(Component parent, float x, float y)
@@ -56,7 +81,7 @@ public class BossTests : GameTest
 		int hp = Arena.HP;
 		Assert.True(Arena.RunUntil(() => Arena.HP < hp, 60));
 		Assert.Equal(hp - (15 - 3), Arena.HP);
-		Assert.Empty(Engine.Exceptions);
+		ShootDeadAndWatch(boss);
 	}
 
 	[Fact]
@@ -79,6 +104,7 @@ public class BossTests : GameTest
 		Assert.False(boss.GetComponent<Animator>().GetBool("isMoving"));
 		Engine.Frame();
 		Assert.Equal(Mathf.Sign(Arena.Player.transform.position.x - boss.transform.position.x), boss.transform.localScale.x);
+		ShootDeadAndWatch(boss);
 	}
 
 	[Fact]
@@ -116,6 +142,6 @@ public class BossTests : GameTest
 		Assert.True(skull.transform.position.x < 7);
 		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 120));
 		Assert.Equal(100 - (15 - 3), Arena.HP);
-		Assert.Empty(Engine.Exceptions);
+		ShootDeadAndWatch(skull.gameObject);
 	}
 }

@@ -21,8 +21,16 @@ public class NextLevelTests : GameTest
 	[Fact]
 	public void TheKeyOpensTheDoorAndTheNextLevelKeepsTheProgress()
 	{
-		GameManager gm = NewRun.Level(d => { d.score = 4000; d.bestScore = 10; });
-		NewRun.Pick(LevelScene.Key);
+		GameManager gm = NewRun.Level(d => { d.score = 3000; d.bestScore = 10; });
+		// Six of eight enemies are down: the seventh, shot dead for 1000, drops the key.
+		gm.enemyTotalCount = 8;
+		gm.enemyCurCount = 2;
+		NewRun.Put(LevelScene.Enemy, 2);
+		Input.Press(KeyCode.LeftShift);
+		for (int i = 0; i < 180 && !gm.hasKey; i++) Engine.Frame();
+		Input.Release(KeyCode.LeftShift);
+		Assert.True(gm.hasKey);
+		Assert.Equal(1, gm.enemyCurCount);
 		NewRun.Pick(LevelScene.DamageBoost);
 		NewRun.Seconds(2);
 		Assert.Empty(Engine.ActiveComponents<ClosedDoorScript>());
