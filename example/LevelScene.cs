@@ -483,21 +483,21 @@ public static class LevelScene
 			">..........<",
 			">..........<",
 			">..........<",
-			"l.S..D...K.r",
+			"l.S.D.D.DK.r",
 			"#^^^^^^^^^^#");
 		Room = RoomPrefab("Room",
 			"#vvvvvvvvvv#",
 			">..........<",
 			">..........<",
 			">..........<",
-			"l..E..D..E.r",
+			"lD.E.DD.E.Dr",
 			"#^^^^^^^^^^#");
 		StepRoom = RoomPrefab("StepRoom",
 			"#vvvvvvvvvv#",
 			">..........<",
 			">..........<",
 			">..........<",
-			"l.D.E.^.E.Kr",
+			"lD.DE.^DE.Kr",
 			"#^^^^^^^^^^#");
 		// The boss rooms of stages 3, 7 and 11 (LevelBuilder places no door on those stages).
 		BossRooms.Clear();

@@ -5,23 +5,15 @@ using Object = UnityEngine.Object;
 
 public class BossTests : GameTest
 {
-	/// <summary>A boss prefab that bullets can kill; its animator starts as the boss's animator controller does: alive and moving.</summary>
-	static T Boss<T>(bool flying) where T : MonoBehaviour
+	/// <summary>The boss the example's boss room of that index holds, one shot from death.</summary>
+	static T Boss<T>(int room) where T : MonoBehaviour
 	{
-		GameObject g = Arena.Body("enemy", flying, 1.6f, 1.8f);
-		Animator animator = g.AddComponent<Animator>();
-		animator.SetBool("isAlive", true);
-		animator.SetBool("isMoving", true);
-		DestructableObject d = g.AddComponent<DestructableObject>();
-		d.popupMessage = LevelScene.PopupMessage;
-		d.normalItems = d.rareItems = d.epicItems = new List<GameObject>();
-		d.enemySprite = new List<tk2dSprite>();
-		T boss = g.AddComponent<T>();
-		typeof(T).GetField("animator").SetValue(boss, animator);
+		T boss = LevelScene.BossRooms[room].GetComponentInChildren<T>();
+		boss.GetComponent<DestructableObject>().maxHealth = 1;
 		return boss;
 	}
 
-	/// <summary>The player walks right shooting the boss dead: isAlive is false, and for the 2 s it stays it runs, fires and hurts no more.</summary>
+	/// <summary>The player walks right shooting the boss dead: isAlive is false, the key drops, and for the 2 s it stays it runs, fires and hurts no more.</summary>
 	static void ShootDeadAndWatch(GameObject boss)
 	{
 		Input.Press(KeyCode.RightArrow);
@@ -30,6 +22,7 @@ public class BossTests : GameTest
 		Input.Release(KeyCode.RightArrow);
 		Input.Release(KeyCode.LeftShift);
 		Assert.False(boss.GetComponent<Animator>().GetBool("isAlive"));
+		Assert.Single(Engine.ActiveComponents<KeyDrop>());
 		List<EnemyBulletFX> shots = Engine.ActiveComponents<EnemyBulletFX>();
 		int hp = Arena.HP;
 		for (int i = 0; i < 110; i++)
@@ -42,22 +35,12 @@ public class BossTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	static Transform Point(Component parent, float x, float y)
-	{
-		Transform t = Engine.Prefab("Point", parent.transform).transform;
-		t.localPosition = new Vector3(x, y, 0);
-		return t;
-	}
-
 	[Fact]
 	public void RazorChargesTurnsAtPlayerAndLedgeThenStandsFacingThePlayerAndShootsBothGuns()
 	{
 		Arena.Build(3, 10);
-		RazorBossController razor = Boss<RazorBossController>(false);
+		RazorBossController razor = Boss<RazorBossController>(0);
 		razor.speed = 5;
-		razor.bullet = Arena.Bullet<EnemyBulletFX>();
-		razor.gun1Transform = Point(razor, 0.8f, 0.3f);
-		razor.gun2Transform = Point(razor, 0.8f, -0.3f);
 		GameObject boss = Arena.Spawn(razor.gameObject, 5, 0.2f);
 		Rigidbody body = boss.rigidbody;
 
@@ -88,8 +71,7 @@ public class BossTests : GameTest
 	public void YettiRunsOnlyWithinFifteenUnitsAndHitsForDamageLessDefenceButAtLeastFive()
 	{
 		Arena.Build(18);
-		YettiBossController yetti = Boss<YettiBossController>(false);
-		yetti.runningAudioSource = yetti.roarAudioSource = yetti.audio;
+		YettiBossController yetti = Boss<YettiBossController>(2);
 		GameObject boss = Arena.Spawn(yetti.gameObject, 15.5f, 0.2f);
 		Engine.RunFrames(30);
 		Assert.Equal(0, boss.rigidbody.velocity.x);
@@ -111,12 +93,7 @@ public class BossTests : GameTest
 	public void SkullFliesAtThePlayerInSightAndFiresFromEachEyeInTurn()
 	{
 		Arena.Build(3);
-		SkullBossController skull = Boss<SkullBossController>(true);
-		skull.rigidbody.drag = 3;
-		skull.bullet = Arena.Bullet<EnemyBulletFX>();
-		skull.eye1 = Point(skull, 0.5f, 0.3f);
-		skull.eye2 = Point(skull, -0.5f, 0.3f);
-		skull.flyingAudioSource = skull.shootAudioSource = skull.audio;
+		SkullBossController skull = Boss<SkullBossController>(1);
 		GameObject wall = Arena.Block(4, 2, 1, 8);
 		skull = Arena.Spawn(skull.gameObject, 8, 2).GetComponent<SkullBossController>();
 		Engine.RunFrames(60);

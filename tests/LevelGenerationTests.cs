@@ -121,6 +121,8 @@ public class LevelGenerationTests : GameTest
 		Assert.All(exits, d => Assert.Contains(rooms.SelectMany(r => Markers(r, "generatingDecorations")),
 			m => m.Value.x == d.transform.position.x && Mathf.Abs(d.transform.position.y - 0.75f * C - (m.Value.y - C / 2)) < 0.01f));
 
+		// The 15th decoration marker left holds the chest.
+		Assert.Single(scene, g => g.name == "Chest(Clone)");
 		Assert.True(Near(LevelScene.Player.transform.position, Markers(main[0], "generatingSpawnPoints")[0].Value));
 		Assert.True(LevelScene.Player.collider.enabled);
 		Assert.True(LevelScene.Player.GetComponent<RaycastCharacterController>().controllerActive);

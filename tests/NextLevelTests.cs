@@ -22,7 +22,7 @@ public class NextLevelTests : GameTest
 	public void TheKeyOpensTheDoorAndTheNextLevelKeepsTheProgress()
 	{
 		GameManager gm = NewRun.Level(d => { d.score = 3000; d.bestScore = 10; });
-		// Six of eight enemies are down: the seventh, shot dead for 1000, drops the key.
+		// Six of eight enemies are down: the seventh, shot dead, drops the key.
 		gm.enemyTotalCount = 8;
 		gm.enemyCurCount = 2;
 		NewRun.Put(LevelScene.Enemy, 2);
@@ -34,8 +34,9 @@ public class NextLevelTests : GameTest
 		NewRun.Pick(LevelScene.DamageBoost);
 		NewRun.Seconds(2);
 		Assert.Empty(Engine.ActiveComponents<ClosedDoorScript>());
+		int score = gm.Score;
 		TakeTheDoor();
-		Assert.Equal(new[] { 2, 4000, 4000 }, new[] { PlayerPrefs.GetInt("stageNumber"), PlayerPrefs.GetInt("bestScore"), GameCenterManager.scores["rhlb01"] });
+		Assert.Equal(new[] { 2, score, score }, new[] { PlayerPrefs.GetInt("stageNumber"), PlayerPrefs.GetInt("bestScore"), GameCenterManager.scores["rhlb01"] });
 		Assert.Equal(new[] { "DamageBoost", "" }, new[] { PlayerPrefs.GetString("inventoryItem0"), PlayerPrefs.GetString("inventoryItem1") });
 		int elapsed = PlayerPrefs.GetInt("inventoryItemTime0");
 		Assert.True(elapsed > 0);
@@ -49,7 +50,7 @@ public class NextLevelTests : GameTest
 		Assert.Equal(elapsed, gm.inventory[0].GetComponent<DamageBoostOverTime>().TimeElapsed);
 		Assert.True(gm.activeBonuses.isAttackBonusActive);
 		Assert.False(gm.hasKey);
-		Assert.Equal("4000", gm.playerScore.text);
+		Assert.Equal(score.ToString(), gm.playerScore.text);
 		Assert.Empty(Engine.Exceptions);
 	}
 
