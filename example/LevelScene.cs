@@ -619,7 +619,7 @@ public static class LevelScene
 			"#^^^^^^^^^^#");
 		BossRooms.Add(room);
 		bool flying = y > 0;
-		DestructableObject boss = Destructible(name + "Boss", "enemy", 1, 70, 5000);
+		DestructableObject boss = Destructible(name + "Boss", "enemy", 1, 21, 5000);
 		boss.transform.parent = room.transform;
 		boss.transform.localPosition = new Vector3(Cell / 2, y, 0);
 		BoxCollider box = boss.GetComponent<BoxCollider>();
