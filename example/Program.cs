@@ -31,9 +31,10 @@ static class Program
 			if (words[0] == "click" && words.Length > 1)
 			{
 				// The object's name as typed, case kept.
-				GameObject target = GameObject.Find(line.Trim().Substring(5).Trim());
+				string name = line.Trim().Substring(5).Trim();
+				GameObject target = GameObject.Find(name);
 				if (target == null)
-					Console.WriteLine("no active object named " + line.Trim().Substring(5).Trim());
+					Console.WriteLine("no active object named " + name);
 				else
 				{
 					LevelScene.Click(target.transform);
