@@ -5,7 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>The Level scene as LevelScene builds it, less its LevelBuilder (GameManager then spawns
-/// the player at the origin), on a floor; and the small prefabs of the enemy, boss and trap tests.</summary>
+/// the player at the origin), on a floor; and the small prefabs of the enemy and trap tests.</summary>
 static class Arena
 {
 	public static GameObject Player { get { return LevelScene.Player; } }
