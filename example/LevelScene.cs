@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public static class LevelScene
+public static partial class LevelScene
 {
 	/// <summary>The scenes the scripts load, in build order; GameManager expects "Level" at index 2.</summary>
 	public static readonly string[] SceneNames = { "Intro_1", "MainMenu", "Level", "LevelCompleted", "GameOver" };
