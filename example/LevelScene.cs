@@ -439,10 +439,7 @@ public static partial class LevelScene
 		Enemy.GetComponent<BoxCollider>().isTrigger = false;
 		Enemy.AddComponent<Rigidbody>();
 		Add<tk2dSpriteAnimator>(Enemy);
-		enemy.normalItemsCount = 3;
-		enemy.rareItems.Add(DamageBoost);
-		enemy.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
-		enemy.key = Key;
+		EnemyLoot(enemy);
 		EnemyGroungJumpingNew jumper = Add<EnemyGroungJumpingNew>(Enemy);
 		jumper.enemyName = "BERSERKER";
 		jumper.anim = Enemy.AddComponent<Animation>();
@@ -710,6 +707,15 @@ public static partial class LevelScene
 		d.deathSound = DeathSound;
 		d.normalItems.Add(Coin);
 		return d;
+	}
+
+	/// <summary>What every enemy drops: coins, the loot lists, and the stage's key on its roll.</summary>
+	static void EnemyLoot(DestructableObject enemy)
+	{
+		enemy.normalItemsCount = 3;
+		enemy.rareItems.Add(DamageBoost);
+		enemy.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
+		enemy.key = Key;
 	}
 
 	// ---- small helpers ----
