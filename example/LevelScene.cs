@@ -254,8 +254,7 @@ public static partial class LevelScene
 			rooms.AddRange(new[] { Room, StepRoom });
 		Builder.hiddenRoomPrefabs.Add(HiddenRoom);
 		Builder.bossRoomPrefabs.AddRange(BossRooms);
-		foreach (List<GameObject> enemies in new[] { Builder.enemyPrefabs, Builder.hardEnemyPrefabs, Builder.nightmareEnemyPrefabs, Builder.ultraNightmareEnemyPrefabs })
-			enemies.Add(Enemy);
+		FillEnemyLists(Builder);
 		for (int i = 0; i < 4; i++) Builder.levelObjects.Add(Theme);
 		Builder.chest = Chest;
 		Builder.doorPrefab = ClosedDoor;
@@ -434,21 +433,7 @@ public static partial class LevelScene
 		chest.epicDropChance = 50;
 		Chest = chest.gameObject;
 
-		DestructableObject enemy = Destructible("MeleeEnemy1", "enemy", 1, 14, 1000);
-		Enemy = enemy.gameObject;
-		Enemy.GetComponent<BoxCollider>().isTrigger = false;
-		Enemy.AddComponent<Rigidbody>();
-		Add<tk2dSpriteAnimator>(Enemy);
-		EnemyLoot(enemy);
-		EnemyGroungJumpingNew jumper = Add<EnemyGroungJumpingNew>(Enemy);
-		jumper.enemyName = "BERSERKER";
-		jumper.anim = Enemy.AddComponent<Animation>();
-		jumper.idleAnimName = "Idle";
-		jumper.attackAnimName = "Attack";
-		jumper.walkAnimName = "Walk";
-		jumper.jumpAnimName = "Jump";
-		jumper.shootAudio = Clip("EnemyAttack");
-		jumper.walkAudio = Clip("EnemyWalk");
+		MakeEnemies();
 
 		NextLevelMenu = Engine.Prefab("NextLevelMenu");
 		Text("Title", NextLevelMenu.transform, 0, 1, "STAGE COMPLETED");
@@ -498,29 +483,9 @@ public static partial class LevelScene
 			"#^^^^^^^^^^#");
 		// The boss rooms of stages 3, 7 and 11 (LevelBuilder places no door on those stages).
 		BossRooms.Clear();
-		BossBullet = Engine.Prefab("BossBullet");
-		BossBullet.tag = "enemyBullet";
-		BossBullet.AddComponent<AudioSource>();
-		BossBullet.AddComponent<Rigidbody>().useGravity = false;
-		Box(BossBullet, 0.3f, 0.3f, 1, true);
-		Add<EnemyBulletFX>(BossBullet);
-		RazorBossController razor = Boss<RazorBossController>("Razor", -3);
-		razor.bullet = BossBullet;
-		razor.gun1Transform = Child("Gun1", razor.transform, 0.8f, 0.3f).transform;
-		razor.gun2Transform = Child("Gun2", razor.transform, 0.8f, -0.3f).transform;
-		razor.shootAudio = Clip("RazorShot");
-		SkullBossController skull = Boss<SkullBossController>("Skull", 1);
-		skull.bullet = BossBullet;
-		skull.eye1 = Child("Eye1", skull.transform, 0.5f, 0.3f).transform;
-		skull.eye2 = Child("Eye2", skull.transform, -0.5f, 0.3f).transform;
-		skull.flyingAudioSource = skull.shootAudioSource = skull.audio;
-		skull.flyingClip = Clip("SkullFlying");
-		skull.attackClip = Clip("SkullAttack");
-		YettiBossController yetti = Boss<YettiBossController>("Yetti", -3);
-		yetti.runningAudioSource = yetti.roarAudioSource = yetti.audio;
-		yetti.runningClip = Clip("YettiRunning");
-		yetti.runningRoarClip = Clip("YettiRunningRoar");
-		yetti.attackingRoarClip = Clip("YettiAttackingRoar");
+		Razor(Boss<RazorBossController>("Razor", -3));
+		Skull(Boss<SkullBossController>("Skull", 1));
+		Yetti(Boss<YettiBossController>("Yetti", -3));
 		HiddenRoom = RoomPrefab("HiddenRoom",
 			"#vvvvvv#",
 			">......<",
@@ -615,24 +580,12 @@ public static partial class LevelScene
 			"l.D......X.r",
 			"#^^^^^^^^^^#");
 		BossRooms.Add(room);
-		bool flying = y > 0;
-		DestructableObject boss = Destructible(name + "Boss", "enemy", 1, 21, 5000);
+		T controller = BossPrefab<T>(name, y > 0);
+		DestructableObject boss = controller.GetComponent<DestructableObject>();
 		boss.transform.parent = room.transform;
 		boss.transform.localPosition = new Vector3(Cell / 2, y, 0);
-		BoxCollider box = boss.GetComponent<BoxCollider>();
-		box.size = new Vector3(1.6f, 1.8f, 1);
-		box.isTrigger = flying;
-		Rigidbody body = boss.gameObject.AddComponent<Rigidbody>();
-		body.useGravity = !flying;
-		body.drag = flying ? 3 : 0;
 		boss.rareItems.Add(Key);
 		boss.rarelDropChance = 0;
-		// The boss's animator controller starts alive and moving.
-		Animator animator = boss.gameObject.AddComponent<Animator>();
-		animator.SetBool("isAlive", true);
-		animator.SetBool("isMoving", true);
-		T controller = Add<T>(boss.gameObject);
-		typeof(T).GetField("animator").SetValue(controller, animator);
 		return controller;
 	}
 

@@ -13,9 +13,13 @@ public class BossTests : GameTest
 		return boss;
 	}
 
-	/// <summary>The player walks right shooting the boss dead: isAlive is false, the key drops, and for the 2 s it stays it runs, fires and hurts no more.</summary>
-	static void ShootDeadAndWatch(GameObject boss)
+	/// <summary>The player walks right shooting the boss dead: isAlive is false, the key drops, the kill counts for the quest
+	/// naming the boss, and until its death has played (OnBossDeath, before the 2 s it would stay) it runs, fires and hurts no more.</summary>
+	static void ShootDeadAndWatch(GameObject boss, string quest)
 	{
+		PlayerGameData.Instance.isQuestActive = true;
+		PlayerGameData.Instance.questMonsterName = quest;
+		PlayerGameData.Instance.questMonstersToKill = 1;
 		Input.Press(KeyCode.RightArrow);
 		Input.Press(KeyCode.LeftShift);
 		Assert.True(Arena.RunUntil(() => !boss.collider.enabled, 120));
@@ -23,14 +27,16 @@ public class BossTests : GameTest
 		Input.Release(KeyCode.LeftShift);
 		Assert.False(boss.GetComponent<Animator>().GetBool("isAlive"));
 		Assert.Single(Engine.ActiveComponents<KeyDrop>());
+		Assert.Equal(1, PlayerGameData.Instance.questMonstersCurrentProgress);
 		List<EnemyBulletFX> shots = Engine.ActiveComponents<EnemyBulletFX>();
 		int hp = Arena.HP;
-		for (int i = 0; i < 110; i++)
+		for (int i = 0; i < 110 && boss != null; i++)
 		{
-			Engine.Frame();
 			Assert.Equal(0, boss.rigidbody.velocity.x);
+			Engine.Frame();
 			Assert.All(Engine.ActiveComponents<EnemyBulletFX>(), s => Assert.Contains(s, shots));
 		}
+		Assert.True(boss == null);
 		if (shots.Count == 0) Assert.Equal(hp, Arena.HP);
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -56,15 +62,22 @@ public class BossTests : GameTest
 		Assert.Equal(0, body.velocity.x);
 		Assert.Equal(-1, boss.transform.localScale.x);
 
-		// The animation's event.
-		boss.SendMessage("Shoot");
-		List<EnemyBulletFX> shots = Engine.ActiveComponents<EnemyBulletFX>();
-		Assert.Equal(2, shots.Count);
-		Assert.All(shots, s => Assert.Equal(-15, s.rigidbody.velocity.x));
+		// The standing clip's Shoot event, once in the standing phase: both guns fire at the player.
 		int hp = Arena.HP;
-		Assert.True(Arena.RunUntil(() => Arena.HP < hp, 60));
+		List<EnemyBulletFX> shots = new List<EnemyBulletFX>();
+		while (!boss.GetComponent<Animator>().GetBool("isMoving"))
+		{
+			Engine.Frame();
+			foreach (EnemyBulletFX shot in Engine.ActiveComponents<EnemyBulletFX>())
+				if (!shots.Contains(shot))
+				{
+					Assert.Equal(-15, shot.rigidbody.velocity.x);
+					shots.Add(shot);
+				}
+		}
+		Assert.Equal(2, shots.Count);
 		Assert.Equal(hp - (15 - 3), Arena.HP);
-		ShootDeadAndWatch(boss);
+		ShootDeadAndWatch(boss, "RazorEnemy");
 	}
 
 	[Fact]
@@ -86,7 +99,7 @@ public class BossTests : GameTest
 		Assert.False(boss.GetComponent<Animator>().GetBool("isMoving"));
 		Engine.Frame();
 		Assert.Equal(Mathf.Sign(Arena.Player.transform.position.x - boss.transform.position.x), boss.transform.localScale.x);
-		ShootDeadAndWatch(boss);
+		ShootDeadAndWatch(boss, "YettiEnemy");
 	}
 
 	[Fact]
@@ -119,6 +132,6 @@ public class BossTests : GameTest
 		Assert.True(skull.transform.position.x < 7);
 		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 120));
 		Assert.Equal(100 - (15 - 3), Arena.HP);
-		ShootDeadAndWatch(skull.gameObject);
+		ShootDeadAndWatch(skull.gameObject, "SkullEnemy");
 	}
 }

@@ -1,11 +1,10 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>The Level scene as LevelScene builds it, less its LevelBuilder (GameManager then spawns
-/// the player at the origin), on a floor; and the small prefabs of the enemy and trap tests.</summary>
+/// the player at the origin), on a floor; and the small prefabs of the trap tests.</summary>
 static class Arena
 {
 	public static GameObject Player { get { return LevelScene.Player; } }
@@ -47,29 +46,6 @@ static class Arena
 		box.size = new Vector3(w, h, 1);
 		box.isTrigger = flying;
 		g.AddComponent<AudioSource>();
-		return g;
-	}
-
-	public static T Enemy<T>(bool flying) where T : EnemyAsbtract
-	{
-		GameObject g = Body("enemy", flying);
-		g.AddComponent<tk2dSprite>();
-		g.AddComponent<tk2dSpriteAnimator>();
-		g.AddComponent<Animation>();
-		DestructableObject d = g.AddComponent<DestructableObject>();
-		d.maxHealth = 14;
-		d.popupMessage = LevelScene.PopupMessage;
-		d.normalItems = d.rareItems = d.epicItems = new List<GameObject>();
-		d.enemySprite = new List<tk2dSprite>();
-		T enemy = g.AddComponent<T>();
-		enemy.enemyName = "";
-		return enemy;
-	}
-
-	public static GameObject Bullet<T>() where T : Component
-	{
-		GameObject g = Body("enemyBullet", true, 0.3f, 0.3f);
-		g.AddComponent<T>();
 		return g;
 	}
 
@@ -124,7 +100,7 @@ public class EnemyTests : GameTest
 	public void EnemiesAggroOnClearSightWithinTenUnitsOrWhenShot()
 	{
 		Arena.Build(3);
-		GameObject bat = Arena.Enemy<EnemyFlying>(true).gameObject;
+		GameObject bat = LevelScene.Bat;
 		Arena.Block(2.5f, -0.4f, 0.5f, 0.8f);
 		GameObject hidden = Arena.Spawn(bat, 5, -0.3f), far = Arena.Spawn(bat, -11, 0);
 		Engine.RunFrames(60);
@@ -147,34 +123,23 @@ public class EnemyTests : GameTest
 	[Fact]
 	public void EnemyHitsTakeBaseDamageLessDefenceTimesArmourBonusAtLeastOneAndKilledEnemiesStop()
 	{
-		Hit<EnemyGroundJumping>(3, false, 7);
-		Hit<EnemyGroundShooting>(3, true, 6);
-		Hit<EnemyGroundShootingDirected>(5, true, 4);
-		Hit<EnemyFlyingShootingCircle>(20, false, 1);
+		Hit(() => LevelScene.MeleeEnemy2, 3, false, 7);
+		Hit(() => LevelScene.ShootingEnemy2, 3, true, 6);
+		Hit(() => LevelScene.ShootingEnemy3, 5, true, 4);
+		Hit(() => LevelScene.ShootingBat, 20, false, 1);
 	}
 
-	static void Hit<T>(int defence, bool armourBonus, int damage) where T : EnemyAsbtract
+	/// <summary>The example's enemy (taken once the scene is made) hurts the player at that defence.</summary>
+	static void Hit(Func<GameObject> prefab, int defence, bool armourBonus, int damage)
 	{
 		Engine.Reset();
 		Arena.Build(defence);
 		GameManager.Instance.activeBonuses.isArmorBonusActive = armourBonus;
-		T enemy = Arena.Enemy<T>(typeof(T) == typeof(EnemyFlyingShootingCircle));
-		GameObject bullet = Arena.Bullet<EnemyBullet>();
-		EnemyFlyingShootingCircle circle = enemy as EnemyFlyingShootingCircle;
-		EnemyGroundShootingNew walker = enemy as EnemyGroundShootingNew;
-		if (circle != null)
-		{
-			circle.bullet = bullet;
-			circle.attackSpeed = 1;
-			circle.shootPosition = circle.transform;
-			circle.shootAudioSource = circle.audio;
-		}
-		if (walker != null) { walker.enemyBullet = bullet; walker.anim = walker.GetComponent<Animation>(); }
-		if (enemy is EnemyGroundShooting) (enemy as EnemyGroundShooting).enemyBullet = bullet;
-		Arena.Spawn(enemy.gameObject, 4, 0);
-		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 240), typeof(T).Name);
+		string name = prefab().name;
+		Arena.Spawn(prefab(), 4, 0);
+		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 240), name);
 		Assert.Equal(100 - damage, Arena.HP);
 		Assert.True(Arena.Controller.Velocity.x < 0 && Arena.Controller.Velocity.y > 0);
-		ShootDeadAndWatch(typeof(T).Name);
+		ShootDeadAndWatch(name);
 	}
 }

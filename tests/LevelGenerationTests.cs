@@ -107,7 +107,7 @@ public class LevelGenerationTests : GameTest
 		}
 
 		// An enemy on every enemy marker, at the stage's level.
-		List<GameObject> enemies = scene.Where(g => g.tag == "enemy" && !g.name.Contains("Boss")).ToList();
+		List<GameObject> enemies = scene.Where(g => g.GetComponent<EnemyAsbtract>() != null).ToList();
 		List<Vector3> enemyMarks = rooms.SelectMany(r => Markers(r, "generatingEnemies")).Select(m => m.Value).ToList();
 		Assert.Equal(enemyMarks.Count, enemies.Count);
 		Assert.All(enemyMarks, m => Assert.Single(enemies, e => Near(e.transform.position, m, C)));

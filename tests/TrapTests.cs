@@ -117,14 +117,8 @@ public class TrapTests : GameTest
 		Assert.InRange(min, -13.1f, -13);
 		Assert.InRange(max, -7, -6.9f);
 
+		// Its head is a child trigger with JumpOnHead.
 		GameObject enemy = Arena.Spawn(LevelScene.Enemy, 3, 0);
-		GameObject head = new GameObject("Head");
-		head.transform.parent = enemy.transform;
-		head.transform.localPosition = new Vector3(0, 0.6f, 0);
-		BoxCollider box = head.AddComponent<BoxCollider>();
-		box.size = new Vector3(1, 0.3f, 1);
-		box.isTrigger = true;
-		head.AddComponent<JumpOnHead>();
 		Arena.Player.transform.position = new Vector3(3, 3, 0);
 		Assert.True(Arena.RunUntil(() => PlayerGameData.Instance.kills == 1, 60));
 		Assert.True(Arena.Controller.Velocity.y > 9);
