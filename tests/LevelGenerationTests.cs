@@ -50,6 +50,7 @@ public class LevelGenerationTests : GameTest
 	[Theory]
 	[InlineData(1, 1)]
 	[InlineData(3, 2)]
+	[InlineData(4, 3)]
 	public void LevelIsBuiltFromRoomsToEnemiesAndPlayer(int stage, int seed)
 	{
 		LevelScene.Install();
@@ -106,13 +107,15 @@ public class LevelGenerationTests : GameTest
 				Assert.Null(tile);
 		}
 
-		// An enemy on every enemy marker, at the stage's level.
-		List<GameObject> enemies = scene.Where(g => g.GetComponent<EnemyAsbtract>() != null).ToList();
+		// An enemy on every enemy marker, at the stage's level; from stage 4 a miniboss on one of them.
+		List<GameObject> enemies = scene.Where(g => g.tag == "enemy" && g.transform.parent == null).ToList();
 		List<Vector3> enemyMarks = rooms.SelectMany(r => Markers(r, "generatingEnemies")).Select(m => m.Value).ToList();
 		Assert.Equal(enemyMarks.Count, enemies.Count);
 		Assert.All(enemyMarks, m => Assert.Single(enemies, e => Near(e.transform.position, m, C)));
+		List<GameObject> minibosses = enemies.Where(e => e.GetComponent<EnemyAsbtract>() == null).ToList();
+		Assert.Equal(stage < 4 ? 0 : 1, minibosses.Count);
 		FieldInfo level = typeof(EnemyAsbtract).GetField("enemyLevel", BindingFlags.NonPublic | BindingFlags.Instance);
-		Assert.All(enemies, e => Assert.Equal(stage, level.GetValue(e.GetComponent<EnemyAsbtract>())));
+		Assert.All(enemies.Except(minibosses), e => Assert.Equal(stage, level.GetValue(e.GetComponent<EnemyAsbtract>())));
 		Assert.Equal(enemies.Count + (bossStage ? 1 : 0), LevelScene.Manager.enemyTotalCount);
 
 		// The exit door stands on a decoration marker, except on the boss stage.
@@ -128,6 +131,10 @@ public class LevelGenerationTests : GameTest
 		Assert.True(LevelScene.Player.GetComponent<RaycastCharacterController>().controllerActive);
 		Assert.Equal(bossStage ? "DEADLY ENEMY APPEARED!\nACCQUIRE THE KEY FROM HIS CORPSE" : "FIND THE KEY",
 			GameObject.Find("PopupMessage2(Clone)").GetComponent<tk2dTextMesh>().text);
+
+		// The miniboss's art is no sprite, so it is stood higher; it drops onto the floor by its marker.
+		Engine.RunFrames(60);
+		Assert.All(minibosses, b => Assert.Contains(enemyMarks, m => Near(b.transform.position, m, C) && Mathf.Abs(b.collider.bounds.min.y - (m.y - C / 2)) < 0.01f));
 	}
 
 	static GameObject Mark(string name, string tag, Transform room, float x, float y)
