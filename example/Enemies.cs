@@ -1,6 +1,5 @@
 // The Level scene's enemies: every enemy class named as the quests count kills, their bullets,
 // the bosses (in their rooms and as minibosses) and the bosses' animator events.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class LevelScene
