@@ -131,9 +131,7 @@ public static partial class LevelScene
 		Animator animator = boss.gameObject.AddComponent<Animator>();
 		animator.SetBool("isAlive", true);
 		animator.SetBool("isMoving", true);
-		BossAnimatorEvents events = Add<BossAnimatorEvents>(boss.gameObject);
-		events.animator = animator;
-		events.shootTime = typeof(T) == typeof(RazorBossController) ? 0.5f : 0;
+		Add<BossAnimatorEvents>(boss.gameObject).animator = animator;
 		T controller = Add<T>(boss.gameObject);
 		typeof(T).GetField("animator").SetValue(controller, animator);
 		return controller;
@@ -151,6 +149,7 @@ public static partial class LevelScene
 		razor.gun1Transform = Child("Gun1", razor.transform, 0.8f, 0.3f).transform;
 		razor.gun2Transform = Child("Gun2", razor.transform, 0.8f, -0.3f).transform;
 		razor.shootAudio = Clip("RazorShot");
+		razor.GetComponent<BossAnimatorEvents>().shootTime = 0.5f;
 		return razor;
 	}
 
