@@ -251,12 +251,13 @@ public static partial class LevelScene
 
 		Builder.startRoomPrefabs.Add(StartRoom);
 		foreach (List<GameObject> rooms in new[] { Builder.easyRoomPrefabs, Builder.normalRoomPrefabs, Builder.hardRoomPrefabs, Builder.allRoomPrefabs })
-			rooms.AddRange(new[] { Room, StepRoom });
+			rooms.AddRange(new[] { Room, StepRoom, PitRoom, LadderRoom });
 		Builder.hiddenRoomPrefabs.Add(HiddenRoom);
 		Builder.bossRoomPrefabs.AddRange(BossRooms);
 		foreach (List<GameObject> enemies in new[] { Builder.enemyPrefabs, Builder.hardEnemyPrefabs, Builder.nightmareEnemyPrefabs, Builder.ultraNightmareEnemyPrefabs })
 			enemies.Add(Enemy);
 		for (int i = 0; i < 4; i++) Builder.levelObjects.Add(Theme);
+		BuildTraps();
 		Builder.chest = Chest;
 		Builder.doorPrefab = ClosedDoor;
 		Builder.questGiver = QuestGiver = MakeQuestGiver();
@@ -474,7 +475,8 @@ public static partial class LevelScene
 		Theme.decorations.Add(Decoration);
 
 		// Map cells: blank tiles # ^ v > < =, doorways l r u d, player spawn S, enemy E,
-		// decoration D, checkpoint K, exit door X.
+		// decoration D, checkpoint K, exit door X; traps and platforms (TrapCell): obstacle O, pit F, kill box k,
+		// ladder H and its top step T, passthrough platform -, brick B, brick that goes on touch b, respawn point R.
 		StartRoom = RoomPrefab("StartRoom",
 			"#vvvvvvvvvv#",
 			">..........<",
@@ -487,15 +489,16 @@ public static partial class LevelScene
 			">..........<",
 			">..........<",
 			">..........<",
-			"lD.E.DD.E.Dr",
+			"lD.EODDOE.Dr",
 			"#^^^^^^^^^^#");
 		StepRoom = RoomPrefab("StepRoom",
 			"#vvvvvvvvvv#",
 			">..........<",
 			">..........<",
 			">..........<",
-			"lD.DE.^DE.Kr",
+			"lDODE.^DEOKr",
 			"#^^^^^^^^^^#");
+		MakeTraps();
 		// The boss rooms of stages 3, 7 and 11 (LevelBuilder places no door on those stages).
 		BossRooms.Clear();
 		BossBullet = Engine.Prefab("BossBullet");
@@ -572,7 +575,7 @@ public static partial class LevelScene
 				else if (c == 'D') CellObject("DecorationSpawn", room, at, "generatingDecorations");
 				else if (c == 'K') MakeCheckpoint(Child("Checkpoint", room.transform, at.x, at.y));
 				else if (c == 'X') MakeDoor(Child("Door", room.transform, at.x, at.y));
-				else throw new ArgumentException("room map cell '" + c + "'");
+				else if (!TrapCell(c, room, at)) throw new ArgumentException("room map cell '" + c + "'");
 			}
 		return room;
 	}

@@ -6,7 +6,7 @@ using UnityEngine;
 
 static class Program
 {
-	const string Help = "commands: left N | right N | down N | jump | fire N | wait N | click NAME | quit (N frames, default 1)";
+	const string Help = "commands: left N | right N | up N | down N | jump | fire N | wait N | click NAME | quit (N frames, default 1)";
 
 	static int reportedExceptions;
 
@@ -48,6 +48,7 @@ static class Program
 			{
 				case "left": key = KeyCode.LeftArrow; break;
 				case "right": key = KeyCode.RightArrow; break;
+				case "up": key = KeyCode.UpArrow; break;
 				case "down": key = KeyCode.DownArrow; break;
 				case "jump": key = KeyCode.Space; break;
 				case "fire": key = KeyCode.LeftShift; break;

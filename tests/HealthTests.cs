@@ -37,10 +37,7 @@ public class HealthTests : GameTest
 	// Spikes on the player: one hit through the physics trigger, then they are gone.
 	static void Spikes()
 	{
-		GameObject spikes = new GameObject("Spikes");
-		spikes.transform.position = LevelScene.Player.transform.position;
-		spikes.AddComponent<BoxCollider>().isTrigger = true;
-		spikes.AddComponent<Spikes>();
+		GameObject spikes = (GameObject)UnityEngine.Object.Instantiate(LevelScene.Spikes, LevelScene.Player.transform.position, Quaternion.identity);
 		Engine.RunFrames(2);
 		UnityEngine.Object.Destroy(spikes);
 	}

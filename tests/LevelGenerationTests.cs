@@ -21,7 +21,7 @@ public class LevelGenerationTests : GameTest
 
 	static GameObject PrefabOf(GameObject room)
 	{
-		return new[] { LevelScene.StartRoom, LevelScene.Room, LevelScene.StepRoom, LevelScene.HiddenRoom }.Concat(LevelScene.BossRooms).First(p => p.name + "(Clone)" == room.name);
+		return new[] { LevelScene.StartRoom, LevelScene.Room, LevelScene.StepRoom, LevelScene.PitRoom, LevelScene.LadderRoom, LevelScene.HiddenRoom }.Concat(LevelScene.BossRooms).First(p => p.name + "(Clone)" == room.name);
 	}
 
 	/// <summary>World positions of a placed room's markers, taken from its prefab, in the prefab's order.</summary>
@@ -149,19 +149,22 @@ public class LevelGenerationTests : GameTest
 		for (int i = 0; i < kinds.Length; i++)
 			Mark("ObstacleSpawn", kinds[i], LevelScene.StartRoom.transform, (i - 4) * C, C);
 		GameObject obstacle = Mark("Obstacle", "Untagged", null, 0, 0);
-		// stage -> band (tile set), obstacles made on the 7 slots (every 10th, 6th, 6th, 3rd, 2nd, each)
-		int[,] cases = { { 1, 0, 1 }, { 2, 0, 2 }, { 4, 1, 2 }, { 8, 2, 3 }, { 12, 3, 4 }, { 20, -1, 7 } };
+		// stage -> band (tile set), every Nth slot made: the 7 above first, then the rooms' own markers
+		int[,] cases = { { 1, 0, 10 }, { 2, 0, 6 }, { 4, 1, 6 }, { 8, 2, 3 }, { 12, 3, 2 }, { 20, -1, 1 } };
 		for (int c = 0; c < cases.GetLength(0); c++)
 		{
 			Load(cases[c, 0], c, () =>
 			{
 				foreach (FieldInfo f in typeof(LevelBuilder).GetFields().Where(f => f.Name.Contains("bstacles")))
-					if (!((List<GameObject>)f.GetValue(LevelScene.Builder)).Contains(obstacle))
-						((List<GameObject>)f.GetValue(LevelScene.Builder)).Add(obstacle);
+				{
+					((List<GameObject>)f.GetValue(LevelScene.Builder)).Clear();
+					((List<GameObject>)f.GetValue(LevelScene.Builder)).Add(obstacle);
+				}
 			});
 			int band = LevelScene.Builder.levelObjectNumber;
 			Assert.True(cases[c, 1] < 0 ? band >= 0 && band < 4 : band == cases[c, 1]);
-			Assert.Equal(cases[c, 2], Scene().Count(g => g.name == "Obstacle(Clone)"));
+			int slots = LevelScene.Builder.createdRooms.Concat(LevelScene.Builder.createdAdditionalRooms).Sum(r => kinds.Distinct().Sum(k => Markers(r, k).Count));
+			Assert.Equal((slots + cases[c, 2] - 1) / cases[c, 2], Scene().Count(g => g.name == "Obstacle(Clone)"));
 		}
 		Assert.Empty(Engine.Exceptions);
 	}

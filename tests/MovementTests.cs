@@ -62,71 +62,59 @@ public class MovementTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	/// <summary>Records the Die message a KillBox sends to the character.</summary>
-	class DieCounter : MonoBehaviour
-	{
-		public int deaths;
-		void Die() { deaths++; }
-	}
-
-	static T Block<T>(float x, float y, float width, float height) where T : Platform
-	{
-		GameObject g = new GameObject(typeof(T).Name);
-		g.transform.position = new Vector3(x, y, 0);
-		g.transform.localScale = new Vector3(width, height, 1);
-		g.AddComponent<MeshRenderer>();
-		g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 4);
-		return g.AddComponent<T>();
-	}
-
 	[Fact]
 	public void PlatformsActOnTheCharacterTheirRaysTouch()
 	{
 		NewLevel.Start();
-		Vector3 start = Player.transform.position;
-		float x = start.x, floorY = start.y;
+		// The example's ladder room, away below the level; the character is put on its floor beside each platform.
+		Transform room = ((GameObject)Object.Instantiate(LevelScene.LadderRoom, new Vector3(0, -60, 0), Quaternion.identity)).transform;
+		float floorY = 0;
+		System.Action<float> put = x =>
+		{
+			Player.transform.position = new Vector3(x, room.position.y - 3, 0);
+			Engine.RunFrames(20);
+			floorY = Player.transform.position.y;
+		};
 
 		// Passthrough: jumped through from below and stood on; dropped through while down is held.
-		PassthroughPlatform pass = Block<PassthroughPlatform>(x, floorY + 1.2f, 2, 0.5f);
+		PassthroughPlatform pass = room.GetComponentInChildren<PassthroughPlatform>();
+		put(pass.transform.position.x);
 		NewLevel.Hold("space", 60);
-		Assert.Equal(floorY + 1.2f + 0.25f + 0.8f, Player.transform.position.y, 3);
+		Assert.Equal(pass.collider.bounds.max.y + 0.8f, Player.transform.position.y, 3);
 		NewLevel.Hold("down", 40);
 		Engine.RunFrames(20);
 		Assert.Equal(floorY, Player.transform.position.y, 3);
-		Object.Destroy(pass.gameObject);
 
 		// Brick: a head from below hides it (kept, not destroyed).
-		Brick brick = Block<Brick>(x, floorY + 2.3f, 1, 1);
-		brick.myCollider = brick.GetComponent<BoxCollider>();
-		brick.myRenderer = brick.GetComponent<MeshRenderer>();
+		Brick brick = room.GetComponentInChildren<Brick>();
+		put(brick.transform.position.x);
 		NewLevel.Hold("space", 60);
 		Assert.False(brick.myCollider.enabled);
 		Assert.False(brick.myRenderer.enabled);
 		Assert.True(brick);
 
-		// Ladder (defaults): climbed from a walk, the character is put on its middle and keeps there.
-		LadderCollider ladder = Block<LadderCollider>(x + 2, floorY + 0.7f, 1, 3);
-		ladder.control = ladder.gameObject.AddComponent<LadderControl>();
-		NewLevel.Hold("right", 20);
-		NewLevel.Hold("up", 30);
-		Assert.True(Player.transform.position.y > floorY + 1);
-		Assert.Equal(x + 2, Player.transform.position.x, 3);
+		// The brick that goes on touch: walked into, it is gone.
+		GameObject crumbling = room.FindChild("CrumblingBrick").gameObject;
+		put(crumbling.transform.position.x - LevelScene.Cell);
+		NewLevel.Hold("right", 30);
+		Assert.False(crumbling);
+
+		// Ladder: climbed from a walk, the character is put on its middle and comes out standing on the top step.
+		TopStepPlatform top = room.GetComponentInChildren<TopStepPlatform>();
+		put(top.transform.position.x + LevelScene.Cell);
+		NewLevel.Hold("left", 20);
+		NewLevel.Hold("up", 150);
+		Engine.RunFrames(30);
+		Assert.Equal(top.collider.bounds.max.y + 0.8f, Player.transform.position.y, 3);
+		Assert.Equal(top.transform.position.x, Player.transform.position.x, 3);
 
 		// RespawnPoint: once stood on, Respawn puts the character there.
-		RespawnPoint point = Block<RespawnPoint>(x + 3, floorY, 1, 1);
-		point.respawnPositionOffset = new Vector3(0, 2, 0);
-		Player.transform.position = new Vector3(x + 3, floorY + 2, 0);
+		RespawnPoint point = room.GetComponentInChildren<RespawnPoint>();
+		Player.transform.position = point.transform.position + new Vector3(0, 2, 0);
 		Engine.RunFrames(40);
-		Player.transform.position = start;
+		Player.transform.position = Vector3.zero;
 		RespawnPoint.Respawn(Player.GetComponent<RaycastCharacterController>());
-		Assert.Equal(new Vector3(x + 3, floorY + 2, 0), Player.transform.position);
-
-		// KillBox: touched, it sends Die to the character.
-		DieCounter counter = Player.AddComponent<DieCounter>();
-		Block<KillBox>(x + 6, floorY, 1, 1);
-		Player.transform.position = new Vector3(x + 6, floorY + 2, 0);
-		Engine.RunFrames(40);
-		Assert.True(counter.deaths > 0);
+		Assert.Equal(point.transform.position + point.respawnPositionOffset, Player.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -4,28 +4,18 @@ using Xunit;
 
 public class TrapTests : GameTest
 {
-	static GameObject Cannon<T>(float x, float y, float angle) where T : MonoBehaviour
-	{
-		GameObject g = Engine.Prefab(typeof(T).Name);
-		g.AddComponent<MeshRenderer>();
-		g.AddComponent<AudioSource>();
-		T cannon = g.AddComponent<T>();
-		System.Reflection.FieldInfo at = typeof(T).GetField("shootingPosition");
-		if (at != null) at.SetValue(cannon, g.transform);
-		return Arena.Spawn(g, x, y, angle);
-	}
-
 	[Fact]
 	public void CannonFireballAndSpikesHurtAndKnockBackThePlayer()
 	{
 		Arena.Build(3);
-		Cannon<ShootingUpObject>(6, 0, 90);
+		Arena.Spawn(LevelScene.UpCannon, 6, 0, 90);
 		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 60));
 		Assert.Equal(90, Arena.HP);
 		Assert.True(Arena.Controller.Velocity.x < 0 && Arena.Controller.Velocity.y > 0);
 		Assert.True(GameManager.Instance.objectPoolManager.fireballs.objStack.TrueForAll(f => !f.activeSelf));
 
-		Arena.Block(-3, -0.6f, 1, 0.4f, typeof(Spikes));
+		// On the floor, whose top is at the player's feet (y -0.8).
+		Arena.Spawn(LevelScene.Spikes, -3, -0.8f + LevelScene.Spikes.transform.localScale.y / 2);
 		Input.Press(KeyCode.LeftArrow);
 		Assert.True(Arena.RunUntil(() => Arena.HP < 90, 120));
 		Assert.Equal(90 - 8, Arena.HP);
@@ -37,13 +27,13 @@ public class TrapTests : GameTest
 	public void CannonsFireEveryTwoSecondsWithinFifteenUnitsWhereTheirRotationPoints()
 	{
 		Arena.Build(0);
-		Cannon<ShootingByCircleObject>(-6, 5, 0);
-		Cannon<ShootingStaticObject>(-3, 5, 0);
-		Cannon<ShootingStaticObject>(0, 5, 90);
-		Cannon<ShootingUpObject>(3, 5, 90);
-		Cannon<ShootingUpObject>(6, 5, 180);
-		Cannon<ShootingUpObject>(9, 5, 270);
-		Cannon<ShootingUpObject>(16, 0, 0);
+		Arena.Spawn(LevelScene.CircleCannon, -6, 5);
+		Arena.Spawn(LevelScene.StaticCannon, -3, 5);
+		Arena.Spawn(LevelScene.StaticCannon, 0, 5, 90);
+		Arena.Spawn(LevelScene.UpCannon, 3, 5, 90);
+		Arena.Spawn(LevelScene.UpCannon, 6, 5, 180);
+		Arena.Spawn(LevelScene.UpCannon, 9, 5, 270);
+		Arena.Spawn(LevelScene.UpCannon, 16, 0);
 		string volley = "-3 left, -3 right, -6 down, -6 left, -6 right, -6 up, 0 down, 0 up, 3 left, 6 down, 9 right";
 		HashSet<GameObject> flying = new HashSet<GameObject>();
 		for (int frame = 1; frame <= 130; frame++)
@@ -68,7 +58,7 @@ public class TrapTests : GameTest
 	[Fact]
 	public void ShooterProjectilesHitTheHitBoxAndFallDownKillsThePlayerAndDestroysAnythingElse()
 	{
-		Arena.Build(0, 3);
+		Arena.Build(0);
 		GameObject projectile = Engine.Prefab("Projectile");
 		projectile.AddComponent<BoxCollider>().isTrigger = true;
 		projectile.AddComponent<Projectile>();
@@ -81,16 +71,19 @@ public class TrapTests : GameTest
 		Engine.Frame();
 		Assert.Empty(Engine.ActiveComponents<Projectile>());
 
-		Arena.Block(0, -8, 40, 1, typeof(FallDown));
-		GameObject crate = Arena.Spawn(Arena.Body("Untagged", false), 6, 0);
+		// The example's pit room, away below: a crate and then the player walking right drop through its floor gap.
+		Transform room = Arena.Spawn(LevelScene.PitRoom, 0, -50).transform;
+		Vector3 overGap = room.GetComponentInChildren<FallDown>().transform.position + new Vector3(0, 2 * LevelScene.Cell, 0);
+		GameObject crate = Arena.Spawn(Arena.Body("Untagged", false), overGap.x, overGap.y);
 		Assert.True(Arena.RunUntil(() => crate == null, 120));
 		Assert.Equal(3, GameManager.Instance.Lives);
+		Arena.Player.transform.position = overGap - new Vector3(LevelScene.Cell, 0, 0);
 		Input.Press(KeyCode.RightArrow);
 		Assert.True(Arena.RunUntil(() => GameManager.Instance.Lives == 2, 240));
 		Assert.Equal(100, Arena.HP);
 		Assert.Equal(Vector3.zero, Arena.Player.transform.position);
-		// A kill box on the way costs a life like the pit.
-		Arena.Block(1.5f, 0, 1, 1, typeof(KillBox));
+		// Walking into its kill box costs a life like the pit.
+		Arena.Player.transform.position = room.GetComponentInChildren<KillBox>().transform.position + new Vector3(-LevelScene.Cell, 1, 0);
 		Assert.True(Arena.RunUntil(() => GameManager.Instance.Lives == 1, 120));
 		Assert.Empty(Engine.Exceptions);
 	}
