@@ -37,13 +37,11 @@ public static partial class LevelScene
 		Engine.Scenes.Clear();
 		Engine.Scenes.AddRange(SceneNames);
 		MakePrefabs();
+		MakeHintSign();
 		Engine.ResourceFiles["Audio/HurtSound"] = HurtSound;
 		Engine.ResourceFiles["Audio/DeathSound"] = DeathSound;
 		Engine.ResourceFiles["Audio/LvlUpSound"] = LvlUpSound;
 		Engine.ResourceFiles["Audio/MenuSelection"] = MenuSelection;
-		Engine.ResourceFiles["Wearable/Head/AdventurerHat"] = AdventurerHat;
-		Engine.ResourceFiles["Wearable/Chest/AdventurerArmor"] = AdventurerArmor;
-		Engine.ResourceFiles["Items/DamageBoost"] = DamageBoost;
 		Engine.SceneBuilders["Intro_1"] = BuildIntro;
 		Engine.SceneBuilders["MainMenu"] = BuildMainMenu;
 		Engine.SceneBuilders["Level"] = Build;
@@ -243,6 +241,8 @@ public static partial class LevelScene
 		Add<tk2dSprite>(black).color = Color.black;
 		Builder.blackSpriteFadeOut = Add<FadeOut>(black);
 		Builder.blackSpriteFadeOut.stageText = Text("StageText", cam, 0, 0, "LOADING...").gameObject;
+		tk2dTextMesh fps = Text("FPS", cam, -7, 4.8f);
+		Add<HUDFPS>(fps.gameObject).textMesh = fps;
 
 		pools.bulletEffect = PlayerBullet;
 		pools.bulletHitEffect = Effects["BulletHit"];
@@ -412,25 +412,17 @@ public static partial class LevelScene
 		key.itemName = "KEY";
 		key.popupMessage = PopupMessage;
 		Key = key.gameObject;
-		NormalPickableObject boost = Pickup<NormalPickableObject>("DamageBoost", PickableObject.PickableType.DISAPPEAR_OVER_TIME);
-		boost.itemName = "DAMAGE BOOST";
-		boost.popupMessage = PopupMessage;
-		DamageBoostOverTime overTime = Add<DamageBoostOverTime>(boost.gameObject);
-		overTime.totalTime = 10;
-		overTime.timer = Timer;
-		DamageBoost = boost.gameObject;
-		AdventurerHat = Wearable("AdventurerHat", WearableItem.WearableType.HAT, "ADVENTURER HAT");
-		AdventurerArmor = Wearable("AdventurerArmor", WearableItem.WearableType.ARMOR, "ADVENTURER ARMOR");
-		WearableItem armor = AdventurerArmor.GetComponentInChildren<WearableItem>();
-		Add<tk2dSprite>(armor.gloves = Engine.Prefab("AdventurerGlove"));
-		Add<tk2dSprite>(armor.legs = Engine.Prefab("AdventurerBoot"));
+		MakeLoot();
 
 		DestructableObject vase = Destructible("Vase", "backgrounds", 1, 7, 10);
 		vase.normalItemsCount = 1;
+		vase.rareItems.AddRange(RareLoot);
+		// Epic loot whose name the roll reads: it drops only for a player on his last life.
+		vase.epicItems.Add(LevelUpDrop);
 		Decoration = vase.gameObject;
 		DestructableObject chest = Destructible("Chest", "backgrounds", 1, 14, 100);
-		chest.rareItems.Add(DamageBoost);
-		chest.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
+		chest.rareItems.AddRange(RareLoot);
+		chest.epicItems.AddRange(EpicLoot);
 		chest.epicDropChance = 50;
 		Chest = chest.gameObject;
 
@@ -676,16 +668,16 @@ public static partial class LevelScene
 	}
 
 	/// <summary>A wearable pickup; the item it gives is its child, so the level rolled on pickup goes with it.</summary>
-	static GameObject Wearable(string name, WearableItem.WearableType type, string itemName)
+	static GameObject Wearable<T>(string name, WearableItem.WearableType type, string itemName, string setName) where T : WearableItem
 	{
 		WearablePickableObject pickup = Pickup<WearablePickableObject>(name, PickableObject.PickableType.WEARABLE);
 		pickup.popupMessage = PopupMessage;
 		pickup.pickableItem = Child(name + "Item", pickup.transform);
 		Add<tk2dSprite>(pickup.pickableItem);
-		WearableItemAdventurer item = Add<WearableItemAdventurer>(pickup.pickableItem);
+		T item = Add<T>(pickup.pickableItem);
 		item.wearableType = type;
 		item.itemName = itemName;
-		item.setName = "ADVENTURER";
+		item.setName = setName;
 		item.healthBonus = 10;
 		item.armorBonus = 1;
 		return pickup.gameObject;
@@ -713,8 +705,8 @@ public static partial class LevelScene
 	static void EnemyLoot(DestructableObject enemy)
 	{
 		enemy.normalItemsCount = 3;
-		enemy.rareItems.Add(DamageBoost);
-		enemy.epicItems.AddRange(new[] { AdventurerHat, AdventurerArmor });
+		enemy.rareItems.AddRange(RareLoot);
+		enemy.epicItems.AddRange(EpicLoot);
 		enemy.key = Key;
 	}
 

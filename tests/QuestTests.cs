@@ -126,13 +126,8 @@ public class QuestTests : GameTest
 	public void WindowsCloseAndIconsComeBackWhenThePlayerLeaves()
 	{
 		StartLevel();
-		GameObject sign = new GameObject("Sign");
-		sign.AddComponent<BoxCollider>().isTrigger = true;
-		ExplaineScript explainer = sign.AddComponent<ExplaineScript>();
-		explainer.questWindow = new GameObject("SignWindow");
-		explainer.questWindow.SetActive(false);
-		explainer.exlamationIcon = new GameObject("SignIcon");
-		explainer.tiledIconSprite = explainer.exlamationIcon.AddComponent<tk2dSprite>();
+		ExplaineScript explainer = Object.FindObjectOfType<ExplaineScript>();
+		GameObject sign = explainer.gameObject;
 		QuestGiverScript giver = LevelScene.QuestGiver.GetComponent<QuestGiverScript>();
 		HiddenRoomScript room = Object.FindObjectOfType<HiddenRoomScript>();
 		foreach (GameObject g in new[] { sign, giver.gameObject, room.gameObject })

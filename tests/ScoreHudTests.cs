@@ -37,9 +37,7 @@ public class ScoreHudTests : GameTest
 		gm.IncreaseScore(1);
 		Assert.Equal(3, gm.Level);
 
-		GameObject fps = new GameObject("FPS");
-		HUDFPS counter = fps.AddComponent<HUDFPS>();
-		counter.textMesh = fps.AddComponent<tk2dTextMesh>();
+		HUDFPS counter = GameObject.Find("FPS").GetComponent<HUDFPS>();
 		GameObject parent = new GameObject("Panel");
 		parent.AddComponent<MeshRenderer>();
 		parent.transform.position = new Vector3(3, 4, 5);

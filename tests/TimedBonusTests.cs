@@ -4,29 +4,11 @@ using Xunit;
 
 public class TimedBonusTests : GameTest
 {
-	// Loot prefabs as LevelScene makes its key: a small falling box with the pickup script.
-	static GameObject Item<P>(string name, PickableObject.PickableType type = PickableObject.PickableType.DISAPPEAR_IMMEDIATE) where P : PickableObject
+	// The example's timed bonus with a shorter time.
+	static GameObject Timed<B>(GameObject prefab, float totalTime) where B : AbstractOverTimePickableActionBehaviour
 	{
-		GameObject g = Engine.Prefab(name);
-		g.transform.localScale = new Vector3(0.5f, 0.5f, 1);
-		g.AddComponent<tk2dSprite>();
-		g.AddComponent<Rigidbody>();
-		g.AddComponent<BoxCollider>().size = new Vector3(1, 1, 2);
-		P pickup = g.AddComponent<P>();
-		pickup.pickableType = type;
-		NormalPickableObject normal = pickup as NormalPickableObject;
-		if (normal != null) { normal.itemName = name; normal.popupMessage = LevelScene.PopupMessage; }
-		return g;
-	}
-
-	static GameObject Timed<P, B>(string name, float totalTime, string setName = "") where P : PickableObject where B : AbstractOverTimePickableActionBehaviour
-	{
-		GameObject g = Item<P>(name, PickableObject.PickableType.DISAPPEAR_OVER_TIME);
-		B timed = g.AddComponent<B>();
-		timed.timer = LevelScene.Timer;
-		timed.totalTime = totalTime;
-		timed.setName = setName;
-		return g;
+		prefab.GetComponent<B>().totalTime = totalTime;
+		return prefab;
 	}
 
 	static string[] Names(GameManager gm) { return gm.inventory.Select(i => i.name).ToArray(); }
@@ -36,10 +18,10 @@ public class TimedBonusTests : GameTest
 	{
 		GameManager gm = NewRun.Level(d => d.hitPoints = 95);
 		MovementDetails movement = LevelScene.Player.GetComponent<RaycastCharacterController>().movement;
-		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
-		NewRun.Pick(Item<LevelUpDrop>("LevelUpDrop"));
+		NewRun.Pick(LevelScene.HealthDrop);
+		NewRun.Pick(LevelScene.LevelUpDrop);
 		NewRun.Pick(LevelScene.Key);
-		NewRun.Pick(Timed<SwiftnessDrop, SwiftnessOverTime>("Swiftness", 10));
+		NewRun.Pick(LevelScene.Swiftness);
 
 		Assert.Equal(new[] { "105", "4" }, new[] { gm.playerHealth.text, gm.playerLives.text });
 		Assert.True(gm.hasKey);
@@ -65,11 +47,11 @@ public class TimedBonusTests : GameTest
 		GameManager gm = NewRun.Level(d => d.hitPoints = 40);
 		WallDetails wall = LevelScene.Player.GetComponent<RaycastCharacterController>().wall;
 		GameObject fog = GameObject.Find("Fog");
-		gm.headCloth.GetComponent<WearableItem>().setName = gm.bodyCloth.GetComponent<WearableItem>().setName = "MIDAS";
-		NewRun.Pick(Timed<NormalPickableObject, CoinValueDoubledOverTime>("Gold", 2, "MIDAS"));
-		NewRun.Pick(Timed<NormalPickableObject, RegenerationOverTime>("Regeneration", 2));
-		NewRun.Pick(Timed<NormalPickableObject, StickyHandsOverTime>("StickyHands", 2));
-		GameObject vision = Timed<NormalPickableObject, ClearVisionOverTime>("ClearVision", 4);
+		gm.headCloth.GetComponent<WearableItem>().setName = gm.bodyCloth.GetComponent<WearableItem>().setName = "DRAGONSLAYER";
+		NewRun.Pick(Timed<CoinValueDoubledOverTime>(LevelScene.CoinValueDoubled, 2));
+		NewRun.Pick(Timed<RegenerationOverTime>(LevelScene.Regeneration, 2));
+		NewRun.Pick(Timed<StickyHandsOverTime>(LevelScene.StickyHands, 2));
+		GameObject vision = Timed<ClearVisionOverTime>(LevelScene.ClearVision, 4);
 		NewRun.Pick(vision);
 		Assert.Equal("ClearVision", Names(gm)[3]);
 		Assert.False(fog.activeSelf);
@@ -93,11 +75,11 @@ public class TimedBonusTests : GameTest
 		Assert.True(fog.activeSelf);
 		Assert.Equal(healed, gm.HitPoints);
 
-		NewRun.Pick(Timed<NormalPickableObject, StoneSkinOverTime>("StoneSkin", 2));
+		NewRun.Pick(Timed<StoneSkinOverTime>(LevelScene.StoneSkin, 2));
 		Assert.Equal(150, gm.HitPoints);
 		NewRun.Seconds(2.2f);
 		Assert.Equal(100, gm.HitPoints);
-		NewRun.Pick(Item<HealthDrop>("HealthDrop"));
+		NewRun.Pick(LevelScene.HealthDrop);
 		Assert.Equal(100, gm.HitPoints);
 		Assert.Empty(Engine.Exceptions);
 	}

@@ -25,21 +25,11 @@ public class WearableTests : GameTest
 		return drop;
 	}
 
-	// A pickup of the prefab's kind whose item carries the given set and bonus class.
-	static GameObject Item(GameObject prefab, Type bonus, string set)
-	{
-		GameObject pickup = (GameObject)Object.Instantiate(prefab, new Vector3(500, 500, 0), Quaternion.identity);
-		GameObject child = pickup.GetComponent<WearablePickableObject>().pickableItem;
-		WearableItem old = child.GetComponent<WearableItem>();
-		WearableItem item = (WearableItem)child.AddComponent(bonus);
-		item.wearableType = old.wearableType;
-		item.itemName = old.itemName;
-		item.gloves = old.gloves;
-		item.legs = old.legs;
-		item.setName = set;
-		Object.DestroyImmediate(old);
-		return pickup;
-	}
+	// A copy of the example's pickup away from the player, so each roll gets fresh bonuses.
+	static GameObject Copy(GameObject prefab) { return (GameObject)Object.Instantiate(prefab, new Vector3(500, 500, 0), Quaternion.identity); }
+
+	static GameObject Hat(string set) { return LevelScene.WearableSets[set][0]; }
+	static GameObject Armor(string set) { return LevelScene.WearableSets[set][1]; }
 
 	static bool Shows(string text) { return Engine.ActiveComponents<tk2dTextMesh>().Exists(m => m.text == text); }
 
@@ -95,32 +85,34 @@ public class WearableTests : GameTest
 		StartLevel();
 		ActiveBonuses bonuses = gm.activeBonuses;
 		Func<bool>[] flags = { () => bonuses.isAttackBonusActive, () => bonuses.isGoldBonusActive, () => bonuses.isArmorBonusActive };
-		Type[] kinds = { typeof(WearableItemDamage), typeof(WearableItemGoldBonus), typeof(WearableItemMilitary) };
-		for (int i = 0; i < kinds.Length; i++)
+		string[] sets = { "KNIGHT", "DRAGONSLAYER", "MILITARY" };
+		for (int i = 0; i < sets.Length; i++)
 		{
-			gm.EquipNewItem(Item(LevelScene.AdventurerArmor, kinds[i], "SET" + i));
+			gm.EquipNewItem(Armor(sets[i]));
 			Assert.False(flags[i]());
-			gm.EquipNewItem(Item(LevelScene.AdventurerHat, typeof(WearableItem), "SET" + i));
+			gm.EquipNewItem(Hat(sets[i]));
 			Assert.True(flags[i]());
-			gm.EquipNewItem(Item(LevelScene.AdventurerHat, typeof(WearableItem), "OTHER"));
+			gm.EquipNewItem(Hat("ADVENTURER"));
 			Assert.False(flags[i]());
 		}
 
 		RaycastCharacterController controller = LevelScene.Player.GetComponent<RaycastCharacterController>();
-		gm.EquipNewItem(Item(LevelScene.AdventurerArmor, typeof(WearableItemSpeed), "FAST"));
-		gm.EquipNewItem(Item(LevelScene.AdventurerHat, typeof(WearableItem), "FAST"));
+		gm.EquipNewItem(Armor("WIZARD"));
+		gm.EquipNewItem(Hat("WIZARD"));
 		Assert.Equal(6f, controller.movement.drag);
-		gm.EquipNewItem(Item(LevelScene.AdventurerArmor, typeof(WearableStickyItem), "FAST"));
+		gm.EquipNewItem(Armor("ASSASSIN"));
+		gm.EquipNewItem(Hat("ASSASSIN"));
 		Assert.Equal(1.15f, controller.movement.drag);
 		Assert.Equal(0f, controller.wall.wallSlideGravityFactor);
-		gm.EquipNewItem(Item(LevelScene.AdventurerHat, typeof(WearableItem), "OTHER"));
+		gm.EquipNewItem(Hat("ADVENTURER"));
 		Assert.Equal(0.33f, controller.wall.wallSlideGravityFactor);
 
-		gm.EquipNewItem(Item(LevelScene.AdventurerArmor, typeof(WearableItemSkeleton), "OTHER"));
+		gm.EquipNewItem(Armor("SKELETON"));
+		gm.EquipNewItem(Hat("SKELETON"));
 		gm.HitPoints = 50;
 		Engine.RunFrames(95);
 		Assert.Equal(51, gm.HitPoints);
-		gm.EquipNewItem(Item(LevelScene.AdventurerHat, typeof(WearableItem), "BONES"));
+		gm.EquipNewItem(Hat("ADVENTURER"));
 		Engine.RunFrames(200);
 		Assert.Equal(51, gm.HitPoints);
 		Assert.Empty(Engine.Exceptions);
@@ -135,9 +127,8 @@ public class WearableTests : GameTest
 			gm.Level = level;
 			for (int i = 0; i < 12; i++)
 			{
-				GameObject pickup = Item(LevelScene.AdventurerHat, typeof(WearableItem), "NONE");
+				GameObject pickup = Copy(LevelScene.AdventurerHat);
 				WearableItem item = pickup.GetComponentInChildren<WearableItem>();
-				item.healthBonus = 10;
 				gm.AddInventoryItem(pickup);
 				Assert.InRange(item.itemLevel, Math.Max(1, level - 1), level);
 				Assert.Equal(10 * item.itemLevel, item.healthBonus);
