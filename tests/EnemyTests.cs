@@ -76,13 +76,18 @@ public class EnemyTests : GameTest
 		Assert.Equal(100 - (10 - 3), Arena.HP);
 		Assert.True(enemy.transform.position.x < 2);
 		Assert.Equal(new Vector2(-5, 5), Arena.Controller.Velocity);
-		ShootDeadAndWatch("melee enemy");
+		ShootDeadAndWatch(enemy);
 		Assert.False(enemy.activeSelf);
 	}
 
 	/// <summary>The player shoots the enemy dead: it fires no more, and with none of its shots flying it hurts no more.</summary>
-	static void ShootDeadAndWatch(string enemy)
+	static void ShootDeadAndWatch(GameObject target)
 	{
+		// Its loot stays out: a health drop or a worn item would lift the HP watched after its death.
+		DestructableObject loot = target.GetComponent<DestructableObject>();
+		loot.rareItems.Clear();
+		loot.epicItems.Clear();
+		string enemy = target.name;
 		Input.Press(KeyCode.LeftShift);
 		Assert.True(Arena.RunUntil(() => PlayerGameData.Instance.kills == 1, 120), enemy);
 		Input.Release(KeyCode.LeftShift);
@@ -135,11 +140,10 @@ public class EnemyTests : GameTest
 		Engine.Reset();
 		Arena.Build(defence);
 		GameManager.Instance.activeBonuses.isArmorBonusActive = armourBonus;
-		string name = prefab().name;
-		Arena.Spawn(prefab(), 4, 0);
-		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 240), name);
+		GameObject enemy = Arena.Spawn(prefab(), 4, 0);
+		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 240), enemy.name);
 		Assert.Equal(100 - damage, Arena.HP);
 		Assert.True(Arena.Controller.Velocity.x < 0 && Arena.Controller.Velocity.y > 0);
-		ShootDeadAndWatch(name);
+		ShootDeadAndWatch(enemy);
 	}
 }

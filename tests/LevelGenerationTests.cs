@@ -180,12 +180,11 @@ public class LevelGenerationTests : GameTest
 	public void MinibossTakesOneEnemySlotFromTheSixthToTheLastButOne()
 	{
 		LevelScene.Install();
-		GameObject miniboss = Mark("Miniboss", "enemy", null, 0, 0);
-		Load(4, 3, () => LevelScene.Builder.hardBossEnemyPrefabs.Add(miniboss));
+		Load(4, 3);
 		List<Vector3> marks = LevelScene.Builder.createdRooms.Concat(LevelScene.Builder.createdAdditionalRooms)
 			.SelectMany(r => Markers(r, "generatingEnemies")).Select(m => m.Value).ToList();
 		List<GameObject> enemies = Scene().Where(g => g.tag == "enemy").ToList();
-		GameObject boss = enemies.Single(e => e.name == "Miniboss(Clone)");
+		GameObject boss = enemies.Single(e => e.name == "YettiEnemy(Clone)");
 		int slot = marks.FindIndex(m => Near(boss.transform.position, m, C));
 		Assert.InRange(slot, 5, marks.Count - 2);
 		Assert.All(marks, m => Assert.Single(enemies, e => Near(e.transform.position, m, C)));
