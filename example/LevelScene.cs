@@ -515,8 +515,9 @@ public static partial class LevelScene
 				string blank;
 				if (Blanks.TryGetValue(c, out blank))
 				{
+					// Tiles are deep: the ground shooters look for ground and walls at z 3.
 					GameObject tile = CellObject(blank, room, at, "generatingTerrain");
-					Box(tile, 1, 1, 4, false);
+					Box(tile, 1, 1, 8, false);
 				}
 				else if ("lrud".IndexOf(c) >= 0)
 				{
@@ -552,7 +553,7 @@ public static partial class LevelScene
 		GameObject tile = Engine.Prefab(name);
 		tile.transform.localScale = new Vector3(Cell, Cell, 1);
 		Add<tk2dSprite>(tile);
-		Box(tile, 1, 1, 4, false);
+		Box(tile, 1, 1, 8, false);
 		return tile;
 	}
 
