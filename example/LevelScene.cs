@@ -617,7 +617,8 @@ public static partial class LevelScene
 		GameObject g = Engine.Prefab(name);
 		g.transform.localScale = new Vector3(0.5f, 0.5f, 1);
 		Add<tk2dSprite>(g);
-		g.AddComponent<Rigidbody>();
+		// Drag stills the player's pull once he is out of reach (Kill clears it as the pickup flies off).
+		g.AddComponent<Rigidbody>().drag = 2;
 		Box(g, 1, 1, 2, false);
 		T pickup = Add<T>(g);
 		pickup.pickableType = type;
