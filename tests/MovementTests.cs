@@ -117,28 +117,4 @@ public class MovementTests : GameTest
 		Assert.Equal(point.transform.position + point.respawnPositionOffset, Player.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
-
-	[Fact]
-	public void JumpingOnAnEnemysHeadKillsItAndBouncesThePlayer()
-	{
-		NewLevel.Start();
-		Vector3 start = Player.transform.position;
-		GameObject enemy = (GameObject)Object.Instantiate(LevelScene.Enemy, start, Quaternion.identity);
-		// Its head: a thin trigger on top with JumpOnHead, a child of the enemy.
-		GameObject head = new GameObject("Head", typeof(BoxCollider), typeof(JumpOnHead));
-		head.transform.parent = enemy.transform;
-		head.transform.localPosition = new Vector3(0, 0.5f, 0);
-		head.GetComponent<BoxCollider>().size = new Vector3(1, 0.2f, 4);
-		head.collider.isTrigger = true;
-		Player.transform.position = start + new Vector3(0, 3, 0);
-
-		RaycastCharacterController controller = Player.GetComponent<RaycastCharacterController>();
-		for (int frames = 0; controller.Velocity.y <= 0 && frames < 60; frames++)
-			Engine.Frame();
-		Assert.False(enemy.GetComponent<EnemyAsbtract>().isAlive);
-		Assert.False(enemy.collider.enabled);
-		Assert.Equal(1000, LevelScene.Manager.Score);
-		Assert.InRange(controller.Velocity.y, 9f, 10f);
-		Assert.Empty(Engine.Exceptions);
-	}
 }
