@@ -11,18 +11,8 @@ public static partial class LevelScene
 	/// <summary>Makes the enemy bullets, every enemy (Enemy is MeleeEnemy1) and the minibosses.</summary>
 	static void MakeEnemies()
 	{
-		EnemyBullet = Engine.Prefab("EnemyBullet");
-		EnemyBullet.tag = "enemyBullet";
-		Add<tk2dSprite>(EnemyBullet);
-		EnemyBullet.AddComponent<Rigidbody>().useGravity = false;
-		Box(EnemyBullet, 0.3f, 0.3f, 1, true);
-		Add<EnemyBullet>(EnemyBullet);
-		BossBullet = Engine.Prefab("BossBullet");
-		BossBullet.tag = "enemyBullet";
-		BossBullet.AddComponent<AudioSource>();
-		BossBullet.AddComponent<Rigidbody>().useGravity = false;
-		Box(BossBullet, 0.3f, 0.3f, 1, true);
-		Add<EnemyBulletFX>(BossBullet);
+		EnemyBullet = Shot<EnemyBullet, tk2dSprite>("EnemyBullet", "enemyBullet", 0.3f, 0.3f);
+		BossBullet = Shot<EnemyBulletFX, AudioSource>("BossBullet", "enemyBullet", 0.3f, 0.3f);
 
 		Enemy = Melee<EnemyGroungJumpingNew>("MeleeEnemy1", "BERSERKER");
 		MeleeEnemy2 = EnemyPrefab<EnemyGroundJumping>("MeleeEnemy2", "SKELETON KNIGHT", false).gameObject;

@@ -398,12 +398,7 @@ public static partial class LevelScene
 		Timer = Engine.Prefab("Timer");
 		Add<tk2dTextMesh>(Timer);
 
-		PlayerBullet = Engine.Prefab("PlayerBullet");
-		PlayerBullet.tag = "bullet";
-		Add<tk2dSprite>(PlayerBullet);
-		PlayerBullet.AddComponent<Rigidbody>().useGravity = false;
-		Box(PlayerBullet, 0.5f, 0.25f, 1, true);
-		Add<Bullet>(PlayerBullet);
+		PlayerBullet = Shot<Bullet, tk2dSprite>("PlayerBullet", "bullet", 0.5f, 0.25f);
 
 		Coin coin = Pickup<Coin>("Coin", PickableObject.PickableType.DISAPPEAR_IMMEDIATE);
 		coin.coinValue = 100;
@@ -639,6 +634,18 @@ public static partial class LevelScene
 		item.healthBonus = 10;
 		item.armorBonus = 1;
 		return pickup.gameObject;
+	}
+
+	/// <summary>A shot: a trigger of w by h flying by its velocity, with its look (sprite or sound) and its script T.</summary>
+	static GameObject Shot<T, L>(string name, string tag, float w, float h) where T : Component where L : Component
+	{
+		GameObject g = Engine.Prefab(name);
+		g.tag = tag;
+		Add<L>(g);
+		g.AddComponent<Rigidbody>().useGravity = false;
+		Box(g, w, h, 1, true);
+		Add<T>(g);
+		return g;
 	}
 
 	/// <summary>Something bullets break; it drops coins.</summary>
