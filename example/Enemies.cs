@@ -13,6 +13,7 @@ public static partial class LevelScene
 	{
 		EnemyBullet = Shot<EnemyBullet, tk2dSprite>("EnemyBullet", "enemyBullet", 0.3f, 0.3f);
 		BossBullet = Shot<EnemyBulletFX, AudioSource>("BossBullet", "enemyBullet", 0.3f, 0.3f);
+		BossBullet.audio.clip = Clip("BossBulletHit");
 
 		Enemy = Melee<EnemyGroungJumpingNew>("MeleeEnemy1", "BERSERKER");
 		MeleeEnemy2 = EnemyPrefab<EnemyGroundJumping>("MeleeEnemy2", "SKELETON KNIGHT", false).gameObject;

@@ -30,7 +30,9 @@ public class EnemyBulletFX : MonoBehaviour {
         {
             // The hit effect comes from a pool; this bullet itself is destroyed, not pooled.
             GameManager.Instance.objectPoolManager.bulletHits.PeekObj(transform.position, Quaternion.identity);
-            audio.Play();
+            // The hit sound plays on an object of its own, as this bullet is destroyed at once.
+            if (audio != null)
+                AudioSource.PlayClipAtPoint(audio.clip, transform.position, audio.volume);
             Destroy(gameObject);
 		}
 	}

@@ -132,6 +132,9 @@ public class BossTests : GameTest
 		Assert.True(skull.transform.position.x < 7);
 		Assert.True(Arena.RunUntil(() => Arena.HP < 100, 120));
 		Assert.Equal(100 - (15 - 3), Arena.HP);
+		// A shot that hits is gone at once, and its hit sound plays on where it hit.
+		Assert.True(Arena.RunUntil(() => shots.Exists(s => s == null), 60));
+		Assert.Contains(Engine.ActiveComponents<AudioSource>(), a => a.clip == LevelScene.BossBullet.audio.clip && a.isPlaying);
 		ShootDeadAndWatch(skull.gameObject, "SkullEnemy");
 	}
 }
