@@ -41,8 +41,8 @@ public abstract class AbstractPauseMenuButton : MonoBehaviour {
 				{
 
                     // The sound uses the player's AudioSource, replacing any clip it had; a menu scene
-                    // has no player.
-                    if ((GameManager.Instance.player != null) && (GameManager.Instance.player.audio != null) && (selectionAudio != null))
+                    // has no GameManager.
+                    if ((GameManager.Instance != null) && (GameManager.Instance.player.audio != null) && (selectionAudio != null))
                     {
                         GameManager.Instance.player.audio.clip = selectionAudio;
                         GameManager.Instance.player.audio.Play();
@@ -58,7 +58,7 @@ public abstract class AbstractPauseMenuButton : MonoBehaviour {
     /// <summary>
     /// Awake this instance.
     /// </summary>
-    void Awake()
+    protected virtual void Awake()
     {
         selectionAudio = Resources.Load("Audio/MenuSelection") as AudioClip;
     }

@@ -13,7 +13,7 @@ public class GameManager : MonoBehaviour
         {
             if (instance == null)
             {
-                instance = new GameManager();
+                instance = FindObjectOfType(typeof(GameManager)) as GameManager;
             }
             return instance;
         }
@@ -202,8 +202,8 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         gameCenterWrapper = new MyGameCenterWrapper();
-        // The instance is set here to the scene component. The getter's fallback only runs if the
-        // property is read before Awake.
+        // The instance is set here to the scene component. Read before Awake, the getter finds the
+        // scene's component; a scene without one gives null.
         instance = this;
 
         LevelBuilder lb = GetComponent<LevelBuilder>();

@@ -100,10 +100,14 @@ public class MenuTests : GameTest
 		Assert.Equal(Color.white, Menus.Find<tk2dTextMesh>("Continue").color);
 		Assert.Empty(Engine.Exceptions);
 
-		// A new game starts at once from stage 1.
+		// A new game starts at once from stage 1; a script reading the GameManager while the level
+		// loads, before the manager's Awake, gets the scene's manager.
+		GameManager seen = null;
+		Engine.SceneBuilders["Level"] += () => seen = GameManager.Instance;
 		LevelScene.Click(Menus.Find<Transform>("NewGame"));
 		Assert.Equal(1, Menus.FramesUntilLoad());
 		Assert.Equal("Level", Application.loadedLevelName);
+		Assert.Same(LevelScene.Manager, seen);
 		Assert.Equal(1, PlayerGameData.Instance.stageNumber);
 
 		// Reached from the game, the item keeps its own text and scene.
