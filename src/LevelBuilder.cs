@@ -287,6 +287,13 @@ public class LevelBuilder : MonoBehaviour
 				
 			}
 			
+			// A room that fits on no side is dropped and the main chain ends here.
+			if(!isPlaced)
+			{
+				Destroy(curRoom);
+				break;
+			}
+			
 			curRoom.transform.position = new Vector3(curXPos, curYPos, prevRoom.transform.position.z);
 			
 			prevRoom = curRoom;

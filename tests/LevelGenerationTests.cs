@@ -210,5 +210,19 @@ public class LevelGenerationTests : GameTest
 			for (int i = 0; i < rooms.Count; i++)
 				Assert.Equal(new Vector3(-24 * i, 0, 0), rooms[i].transform.position);
 		}
+
+		// Walls on both sides: the first room fits nowhere, so it is dropped and the level is the start room.
+		Load(1, 1, () =>
+		{
+			foreach (float x in new[] { 30f, -30f })
+			{
+				GameObject wall = new GameObject("Wall");
+				wall.AddComponent<BoxCollider>().size = new Vector3(C, C, C);
+				wall.transform.position = new Vector3(x, 0, 0);
+			}
+		});
+		Assert.Single(LevelScene.Builder.createdRooms);
+		Assert.Single(Scene(), g => g.GetComponent<RoomInfo>() != null);
+		Assert.Empty(Engine.Exceptions);
 	}
 }
