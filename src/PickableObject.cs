@@ -90,9 +90,13 @@ public abstract class PickableObject : MonoBehaviour
 
         audio.Play();
         thisGameObject.collider.enabled = false;
-        thisRigidbody.drag = 0;
         thisTransform.position = new Vector3(thisTransform.position.x, thisTransform.position.y, -5);
-        thisRigidbody.velocity = new Vector3(0, 10, 0);
+        // An object without a rigidbody is hidden where it stands.
+        if (thisRigidbody != null)
+        {
+            thisRigidbody.drag = 0;
+            thisRigidbody.velocity = new Vector3(0, 10, 0);
+        }
         yield return new WaitForSeconds(0.5f);
         gameObject.GetComponent<MeshRenderer>().enabled = false;
         yield return new WaitForSeconds(2f);

@@ -90,7 +90,7 @@ public class SkullBossController : MonoBehaviour
                         if (direction != Mathf.Sign(myTransform.localScale.z))
                         {
                     myTransform.localScale = new Vector3(startupScale.x, startupScale.y, direction * startupScale.z);
-                    myTransform.rotation = new Quaternion(0, direction == -1 ? 180 * Mathf.Deg2Rad : 0, 0, 0f);
+                    myTransform.rotation = Quaternion.Euler(0, direction == -1 ? 180 : 0, 0);
                 }
                     
                     dir = playerTransform.position - myTransform.position;

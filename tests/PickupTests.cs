@@ -33,6 +33,15 @@ public class PickupTests : GameTest
 		Assert.Equal(5, manager.Coins);
 		Assert.Equal("300", manager.playerScore.text);
 		Assert.Equal("5", manager.playerCoins.text);
+
+		// A coin without a rigidbody is taken all the same, then removed.
+		GameObject still = (GameObject)Object.Instantiate(LevelScene.Coin, Player.transform.position + new Vector3(6, 0, 0), Quaternion.identity);
+		Object.DestroyImmediate(still.rigidbody);
+		still.collider.isTrigger = true;
+		NewLevel.Hold("right", 90);
+		Assert.Equal(7, manager.Coins);
+		Engine.RunFrames(150);
+		Assert.True(still == null);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
