@@ -134,7 +134,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
         {
             if (hitEffect != null)
             {
-                hitEffect = Instantiate(hitEffect, transform.position, Quaternion.identity) as GameObject;
+                var temp2 = Instantiate(hitEffect, transform.position, Quaternion.identity) as GameObject;
             }
 
             health -= GetDamage();
@@ -280,14 +280,13 @@ public abstract class AbstractDestructableObject : MonoBehaviour
                 {
                     int tempValue = Random.Range(0, epicItems.Count);
                     
-                    if (epicItems[tempValue].name.Contains("LevelUpDrop") && GameManager.Instance.Lives > 0)
+                    // A level-up drop is rolled away while lives are left; the key roll below still runs.
+                    if (!epicItems[tempValue].name.Contains("LevelUpDrop") || GameManager.Instance.Lives <= 0)
                     {
-                        return;
+                        dropItem = Instantiate(epicItems[tempValue], spawnPoint, Quaternion.identity) as GameObject;                    
+                        
+                        dropItem.rigidbody.velocity = new Vector3(0, 2, 0);
                     }
-                    
-                    dropItem = Instantiate(epicItems[tempValue], spawnPoint, Quaternion.identity) as GameObject;                    
-                    
-                    dropItem.rigidbody.velocity = new Vector3(0, 2, 0);
                 }
             }
             else
@@ -298,7 +297,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
                     
                     if (epicItems[tempValue].name.Contains("LevelUpDrop") && GameManager.Instance.Lives > 1)
                     {
-                        return;
+                        continue;
                     }
                     
                     dropItem = Instantiate(epicItems[tempValue], spawnPoint, Quaternion.identity) as GameObject;                    

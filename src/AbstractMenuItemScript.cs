@@ -128,7 +128,7 @@ public abstract class AbstractMenuItemScript : MonoBehaviour {
 				PlayerGameData.Instance.currentSceneName = Application.loadedLevelName;
 
 				//rotate back to initial value zero
-				myTransform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+				myTransform.rotation = Quaternion.identity;
                 Action();
                 clicked = false;
                 timeElapsed = 0;

@@ -20,8 +20,9 @@ public class AcceptQuestScript : AbstractPauseMenuButton {
 	Quest selectedQuest;
 	
 	// Use this for initialization
-	void Awake() 
+	protected override void Awake() 
 	{
+		base.Awake();
 		// Picks one quest per scene load, so reopening the window in the same scene shows the same
 		// offer.
 		FillQuests();

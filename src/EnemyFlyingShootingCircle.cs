@@ -35,7 +35,7 @@ public class EnemyFlyingShootingCircle : EnemyFlying
             {
                 dir = (targetTransform.position - thisTransform.position);
                 dir = dir.normalized;
-                rigidbody.AddForce(dir * 250 * Time.deltaTime);
+                rigidbody.AddForce(dir * speed * Time.deltaTime);
             }
         }
     }

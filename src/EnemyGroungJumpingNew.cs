@@ -166,7 +166,7 @@ public class EnemyGroungJumpingNew : EnemyAsbtract
                             attacking = true;
                             // Stops horizontally to attack, keeping vertical and depth speed.
                             thisRigidbody.velocity = new Vector3(0, thisRigidbody.velocity.y, thisRigidbody.velocity.z);
-                            if (anim.name != attackAnimName)
+                            if (!anim.IsPlaying(attackAnimName))
                                 anim.Play(attackAnimName);
                         } else
                         {

@@ -20,6 +20,9 @@ public class HUDFPS : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Paused frames (time scale 0) take no time and are not counted.
+        if (Time.deltaTime <= 0)
+            return;
         // The interval counts scaled time, so it lasts longer in real time when the game is
         // slowed.
         timeleft -= Time.deltaTime;

@@ -990,8 +990,9 @@ public class LevelBuilder : MonoBehaviour
 		yield return new WaitForSeconds(0.2f);
 		
 		// Colliders within 0.5 of the hidden doorway are turned off and greyed, leaving a wall
-		// tile that can be walked through. The player is skipped so its collider stays on.
-		Collider[] cols = Physics.OverlapSphere(hiddenRoomEntry, 0.5f);
+		// tile that can be walked through. The player is skipped so its collider stays on. With no
+		// hidden room there is no doorway to open.
+		Collider[] cols = createdHiddenRooms.Count > 0 ? Physics.OverlapSphere(hiddenRoomEntry, 0.5f) : new Collider[0];
 		foreach(Collider col in cols)
 		{
 			

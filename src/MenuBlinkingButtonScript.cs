@@ -24,8 +24,7 @@ public abstract class MenuBlinkingButtonScript : MonoBehaviour {
 	
 	private void Awake(){
 		this.selectionAudio = Resources.Load("Audio/MenuSelection") as AudioClip;
-		// An AudioSource is added to the button at start, although Action itself never plays the
-		// loaded clip.
+		// An AudioSource is added to the button at start; a click plays the loaded clip on it.
 		this.gameObject.AddComponent(typeof(AudioSource));
 		this.textMesh = this.GetComponent<tk2dTextMesh>();
 		this.myTransform = this.transform;
@@ -38,6 +37,9 @@ public abstract class MenuBlinkingButtonScript : MonoBehaviour {
 			if (Physics.Raycast(ray, out hit)){
 				// Only a click whose raycast hits this object's collider triggers Action.
 				if (hit.transform.gameObject == this.gameObject){
+					this.audio.volume = PlayerGameData.Instance.isSoundOn ? 1 : 0;
+					this.audio.clip = this.selectionAudio;
+					this.audio.Play();
 					this.Action();
 				}
 			}

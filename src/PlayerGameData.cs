@@ -146,7 +146,9 @@ public class PlayerGameData : MonoBehaviour
 		// end of the frame.
 		yield return new WaitForEndOfFrame();
 		Debug.Log ("Taking Snapshot..");
-		// A new texture is allocated on every call and replaces the old one in texImage.
+		// A new texture is allocated on every call and replaces the old one in texImage, which is freed.
+		if (texImage)
+			Destroy(texImage);
 		texImage = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 		texImage.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);	
 		texImage.Apply ();

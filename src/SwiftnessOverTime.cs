@@ -7,12 +7,13 @@ public class SwiftnessOverTime : AbstractOverTimePickableActionBehaviour {
     public float dragOnBonus = 6f;
 
     /// <summary>
-    /// Remembers the drag in effect at start so expiry can put it back.
+    /// Restore value comes from the startup copy of the player, as the speed set's does, so a set
+    /// worn at start cannot leave drag stuck at the bonus.
     /// </summary>
     public override void OnBeginAction()
     {
         md = GameManager.Instance.player.GetComponent<RaycastCharacterController>().movement;
-        dragOnStartup = md.drag;
+        dragOnStartup = GameManager.Instance.startupPlayerData.GetComponent<RaycastCharacterController>().movement.drag;
         md.drag = dragOnBonus;
        }
     
@@ -25,8 +26,7 @@ public class SwiftnessOverTime : AbstractOverTimePickableActionBehaviour {
         {
             return;
         }
-        // Restores the value captured at begin, which may itself be a bonus value if a set was
-        // worn then.
+        // Restores the player's startup drag.
         md.drag = dragOnStartup;
     }
 }

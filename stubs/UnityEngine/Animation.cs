@@ -30,6 +30,9 @@ namespace UnityEngine
 			lastPlayed = animation;
 			return true;
 		}
+
+		// The animation last played counts as playing.
+		public bool IsPlaying(string name) { return lastPlayed == name; }
 	}
 
 	public class ParticleSystem : Component
