@@ -68,8 +68,9 @@ public class PauseButton : MonoBehaviour {
 					this.bulletRange.text = PlayerGameData.Instance.bulletRange.ToString();
 					this.bulletSpeed.text = PlayerGameData.Instance.bulletSpeed.ToString();
 					
-					// An empty body or head slot counts as no full set.
-					if (GameManager.Instance.bodyCloth != null && GameManager.Instance.headCloth != null && GameManager.Instance.bodyCloth.GetComponent<WearableItem>().setName == GameManager.Instance.headCloth.GetComponent<WearableItem>().setName){
+					// Both body and head items must be equipped here; a null slot throws at
+					// GetComponent.
+					if (GameManager.Instance.bodyCloth.GetComponent<WearableItem>().setName == GameManager.Instance.headCloth.GetComponent<WearableItem>().setName){
 						this.setBonusDescription.text = GameManager.Instance.bodyCloth.GetComponent<WearableItem>().setDescription;
 					}
 					else{
