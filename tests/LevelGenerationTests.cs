@@ -192,6 +192,13 @@ public class LevelGenerationTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	static void Wall(float x)
+	{
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<BoxCollider>().size = new Vector3(C, C, C);
+		wall.transform.position = new Vector3(x, 0, 0);
+	}
+
 	[Fact]
 	public void RoomGoesToTheNextFreeSideWhenTheDrawnOneIsTaken()
 	{
@@ -199,12 +206,7 @@ public class LevelGenerationTests : GameTest
 		// A wall right of the start room: whatever side is drawn first, every room goes left.
 		for (int seed = 1; seed <= 4; seed++)
 		{
-			Load(1, seed, () =>
-			{
-				GameObject wall = new GameObject("Wall");
-				wall.AddComponent<BoxCollider>().size = new Vector3(C, C, C);
-				wall.transform.position = new Vector3(30, 0, 0);
-			});
+			Load(1, seed, () => Wall(30));
 			List<GameObject> rooms = LevelScene.Builder.createdRooms.Concat(LevelScene.Builder.createdAdditionalRooms).ToList();
 			Assert.Equal(5, rooms.Count);
 			for (int i = 0; i < rooms.Count; i++)
@@ -212,15 +214,7 @@ public class LevelGenerationTests : GameTest
 		}
 
 		// Walls on both sides: the first room fits nowhere, so it is dropped and the level is the start room.
-		Load(1, 1, () =>
-		{
-			foreach (float x in new[] { 30f, -30f })
-			{
-				GameObject wall = new GameObject("Wall");
-				wall.AddComponent<BoxCollider>().size = new Vector3(C, C, C);
-				wall.transform.position = new Vector3(x, 0, 0);
-			}
-		});
+		Load(1, 1, () => { Wall(30); Wall(-30); });
 		Assert.Single(LevelScene.Builder.createdRooms);
 		Assert.Single(Scene(), g => g.GetComponent<RoomInfo>() != null);
 		Assert.Empty(Engine.Exceptions);
