@@ -238,7 +238,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
             }
             else
             {
-                for (int i = 0; i < Random.Range(0, normalItemsCount); ++i)
+                for (int i = 0, count = Random.Range(0, normalItemsCount); i < count; ++i)
                 {
                     dropItem = Instantiate(normalItems[Random.Range(0, normalItems.Count)], spawnPoint, Quaternion.identity) as GameObject;
                     // Each later drop gets a higher upward speed: 0, 1, 2 and so on.
@@ -262,7 +262,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
             }
             else
             {
-                for (int i = 0; i < Random.Range(0, rareItemsCount); ++i)
+                for (int i = 0, count = Random.Range(0, rareItemsCount); i < count; ++i)
                 {
                     dropItem = Instantiate(rareItems[Random.Range(0, rareItems.Count)], spawnPoint, Quaternion.identity) as GameObject;                                        
                     dropItem.rigidbody.velocity = new Vector3(0, 1, 0);
@@ -291,7 +291,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
             }
             else
             {
-                for (int i = 0; i < Random.Range(0, epicItemsCount); ++i)
+                for (int i = 0, count = Random.Range(0, epicItemsCount); i < count; ++i)
                 {
                     int tempValue = Random.Range(0, epicItems.Count);
                     

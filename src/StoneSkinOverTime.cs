@@ -12,7 +12,8 @@ public class StoneSkinOverTime : AbstractOverTimePickableActionBehaviour {
     
     public override void OnElapsedAction()
     {
-        // Resets to the plain default on expiry, even if the player had less health left.
-        GameManager.Instance.HitPoints = PlayerGameData.Instance.defaultHitPoints;
+        // Falls back to the plain default on expiry; less health left is kept.
+        if (GameManager.Instance.HitPoints > PlayerGameData.Instance.defaultHitPoints)
+            GameManager.Instance.HitPoints = PlayerGameData.Instance.defaultHitPoints;
     }
 }

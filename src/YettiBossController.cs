@@ -265,7 +265,7 @@ public class YettiBossController : MonoBehaviour
                 
                 roarAudioSource.clip = attackingRoarClip;
                 
-                roarAudioSource.loop = true;
+                roarAudioSource.loop = false;
                 
                 roarAudioSource.Play();
             }
