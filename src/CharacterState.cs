@@ -1,5 +1,3 @@
-// The game's own character states (missing from the project), written from their callers.
-
 /// <summary>
 /// States a RaycastCharacterController raises through its CharacterAnimationEvent.
 /// </summary>

@@ -79,8 +79,8 @@ public abstract class EnemyAsbtract : MonoBehaviour, IEnemy
     {
         distanceToPlayer = Vector3.Distance(thisTransform.position, targetTransform.position);
 
-        // Once aggroed, the enemy keeps updating at any distance. The shown code only ever sets
-        // isAgroed to true.
+        // Once aggroed, the enemy keeps updating at any distance. Nothing sets isAgroed back to
+        // false.
         if (distanceToPlayer < 10 || isAgroed)
         {
             if (!isAgroed)

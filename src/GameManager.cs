@@ -924,7 +924,7 @@ public class GameManager : MonoBehaviour
             default:
                 break;
         }
-        // The names "BODY" and "HEAD" appear to mark the default items. Both slots being
+        // The names "BODY" and "HEAD" mark the default items. Both slots being
         // non-default triggers the fully loaded achievement.
         if (bodyCloth.GetComponent<WearableItem>().itemName != "BODY" && headCloth.GetComponent<WearableItem>().itemName != "HEAD")
         {

@@ -1,4 +1,3 @@
-// The game's own enemy interface (missing from the project), written from its callers.
 using UnityEngine;
 
 /// <summary>

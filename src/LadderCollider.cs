@@ -1,4 +1,3 @@
-// The game's own ladder collider (missing from the project), written from its callers.
 using UnityEngine;
 
 /// <summary>

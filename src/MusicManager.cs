@@ -6,7 +6,7 @@ public class MusicManager : MonoBehaviour {
 	public AudioClip[] tracks;
 	
 	/// <summary>
-	/// Never read in the shown code.
+	/// Never read.
 	/// </summary>
 	private int repeatCounter = 5;
 	

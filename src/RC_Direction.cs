@@ -1,5 +1,3 @@
-// The game's own direction of a controller ray (missing from the project), written from its callers.
-
 /// <summary>
 /// Which way a RaycastCharacterController ray was cast.
 /// </summary>

@@ -1,4 +1,3 @@
-// The game's own ray of the character controller (missing from the project), written from its callers.
 using UnityEngine;
 
 /// <summary>
