@@ -278,12 +278,12 @@ public abstract class AbstractDestructableObject : MonoBehaviour
                 rndmValue = Random.Range(0, 100);
                 if (rndmValue > epicDropChance)
                 {
-                    int tempValue = Random.Range(0, epicItems.Count);
+                    int itemIndex = Random.Range(0, epicItems.Count);
                     
                     // A level-up drop is rolled away while lives are left; the key roll below still runs.
-                    if (!epicItems[tempValue].name.Contains("LevelUpDrop") || GameManager.Instance.Lives <= 0)
+                    if (!epicItems[itemIndex].name.Contains("LevelUpDrop") || GameManager.Instance.Lives <= 0)
                     {
-                        dropItem = Instantiate(epicItems[tempValue], spawnPoint, Quaternion.identity) as GameObject;                    
+                        dropItem = Instantiate(epicItems[itemIndex], spawnPoint, Quaternion.identity) as GameObject;                    
                         
                         dropItem.rigidbody.velocity = new Vector3(0, 2, 0);
                     }
@@ -293,14 +293,14 @@ public abstract class AbstractDestructableObject : MonoBehaviour
             {
                 for (int i = 0, count = Random.Range(0, epicItemsCount); i < count; ++i)
                 {
-                    int tempValue = Random.Range(0, epicItems.Count);
+                    int itemIndex = Random.Range(0, epicItems.Count);
                     
-                    if (epicItems[tempValue].name.Contains("LevelUpDrop") && GameManager.Instance.Lives > 1)
+                    if (epicItems[itemIndex].name.Contains("LevelUpDrop") && GameManager.Instance.Lives > 1)
                     {
                         continue;
                     }
                     
-                    dropItem = Instantiate(epicItems[tempValue], spawnPoint, Quaternion.identity) as GameObject;                    
+                    dropItem = Instantiate(epicItems[itemIndex], spawnPoint, Quaternion.identity) as GameObject;                    
                     
                     dropItem.rigidbody.velocity = new Vector3(0, 2, 0);
                 }

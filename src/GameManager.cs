@@ -224,9 +224,9 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         // check if the game is running on the iPad, which has a different screen dimensions ratio
-        float w = Screen.currentResolution.height;
-        float h = Screen.currentResolution.width;
-        if (w / h >= 0.7f && w / h <= 0.8f)
+        float h = Screen.currentResolution.height;
+        float w = Screen.currentResolution.width;
+        if (h / w >= 0.7f && h / w <= 0.8f)
         {
             camera.orthographicSize = ipadCameraSize;
         }
@@ -371,8 +371,8 @@ public class GameManager : MonoBehaviour
 
     public void GetPlayerArmor()
     {
-        string q = string.Empty;
-        string w = string.Empty;
+        string headSetName = string.Empty;
+        string bodySetName = string.Empty;
         if (PlayerGameData.Instance.headItem != string.Empty)
         {
             GameObject prefab = (Resources.Load("Wearable/Head/" + PlayerGameData.Instance.headItem) as GameObject).GetComponent<WearablePickableObject>().pickableItem;
@@ -382,7 +382,7 @@ public class GameManager : MonoBehaviour
             Destroy(headCloth);
             headCloth = newObject;
             headCloth.GetComponent<WearableItem>().SetNewItemLevel(PlayerGameData.Instance.headItemLevel);
-            q = headCloth.GetComponent<WearableItem>().setName;
+            headSetName = headCloth.GetComponent<WearableItem>().setName;
         }
 
         if (PlayerGameData.Instance.chestItem != string.Empty)
@@ -427,7 +427,7 @@ public class GameManager : MonoBehaviour
             Destroy(leg2Cloth);
             leg2Cloth = newObject;
 
-            w = bodyCloth.GetComponent<WearableItem>().setName;
+            bodySetName = bodyCloth.GetComponent<WearableItem>().setName;
 
             // Bullet swap failures are logged and swallowed so the rest of the armour load still
             // completes.
@@ -457,7 +457,7 @@ public class GameManager : MonoBehaviour
 
         // This applies the matched set bonus on scene start. Saved items were re-created above and
         // carry their setName, with empty strings for unworn slots.
-        if (w == q)
+        if (bodySetName == headSetName)
         {
             bodyCloth.GetComponent<WearableItem>().EquipBonus();
         }
@@ -939,59 +939,59 @@ public class GameManager : MonoBehaviour
 		Instance.gameCenterWrapper.PostAchievement("Collectionaire", GameCenterManager.getAchievementProgress("Collectionaire") + 4);
 		Debug.Log("Collectionaire");
 
-        string q = string.Empty, w = string.Empty;
+        string headSetName = string.Empty, bodySetName = string.Empty;
         
-        w = bodyCloth.GetComponent<WearableItem>().setName;
-        q = headCloth.GetComponent<WearableItem>().setName;
+        bodySetName = bodyCloth.GetComponent<WearableItem>().setName;
+        headSetName = headCloth.GetComponent<WearableItem>().setName;
 
         // A set bonus requires the body and head items to share a set name. A mismatch removes the
         // bonus.
-        if (w == q)
+        if (bodySetName == headSetName)
         {
             bodyCloth.GetComponent<WearableItem>().EquipBonus();
 
             PopupMessageScript curPopupMes = ((GameObject)Instantiate(popupMessage, new Vector3(player.transform.position.x, player.transform.position.y + 1, player.transform.position.z), Quaternion.identity)).GetComponent<PopupMessageScript>();
-            curPopupMes.SetMessageData(w + " SET BONUS ACTIVATED", Color.green);
+            curPopupMes.SetMessageData(bodySetName + " SET BONUS ACTIVATED", Color.green);
             curPopupMes.lifeTime = 2f;
 
 
-            if (w == "ADVENTURER")
+            if (bodySetName == "ADVENTURER")
             {
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_harrison_jones");
                 Instance.gameCenterWrapper.PostAchievement("Harrison_Jones", 100);
                 Debug.Log("Harrison_Jones");
             }
-            else if (w == "ASSASSIN")
+            else if (bodySetName == "ASSASSIN")
             {
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_cliffhanger");
                 Instance.gameCenterWrapper.PostAchievement("Cliffhanger", 100);
                 Debug.Log("Cliffhanger");
             }
-            else if (w == "DRAGONSLAYER")
+            else if (bodySetName == "DRAGONSLAYER")
             {
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_no_more_arrows_in_the_knee");
                 Instance.gameCenterWrapper.PostAchievement("No_more_arrows_in_the_knee", 100);
                 Debug.Log("No_more_arrows_in_the_knee");
             }
-            else if (w == "KNIGHT")
+            else if (bodySetName == "KNIGHT")
             {
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_the_knight_of_the_day");
                 Instance.gameCenterWrapper.PostAchievement("Say_my_name", 100);
                 Debug.Log("Say_my_name");
             }
-            else if (w == "MILITARY")
+            else if (bodySetName == "MILITARY")
             {                
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_smell_of_napalm");
                 Instance.gameCenterWrapper.PostAchievement("Smell_Of_Napalm", 100);
                 Debug.Log("Smell_Of_Napalm");
             }
-            else if (w == "SKELETON")
+            else if (bodySetName == "SKELETON")
             {
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_deadly_regeneration");
                 Instance.gameCenterWrapper.PostAchievement("Deadly_regeneration", 100);
                 Debug.Log("Deadly_regeneration");
             }
-            else if (w == "WIZARD")
+            else if (bodySetName == "WIZARD")
             {               
                 Singletone<GooglePlayManager>.instance.reportAchievement("achievement_there_is_no_place_like_home");
                 Instance.gameCenterWrapper.PostAchievement("There_is_no_place_like_home", 100);

@@ -1302,13 +1302,13 @@ public class LevelBuilder : MonoBehaviour
 	{
 		if(roomEntry!=null)
 		{
-			tk2dSprite prevRoomEntrySprite = roomEntry.GetComponent<tk2dSprite>();
-			Bounds prevRoomEntryBounds = prevRoomEntrySprite.GetUntrimmedBounds();
+			tk2dSprite roomEntrySprite = roomEntry.GetComponent<tk2dSprite>();
+			Bounds roomEntryBounds = roomEntrySprite.GetUntrimmedBounds();
 			RaycastHit hit = new RaycastHit();
 			
 			// The probe reaches half the doorway size plus 0.1, so only the tiles next to it are
 			// hit. Vertical doorways use the y size, horizontal ones the x size.
-			float dist = (dir1==Vector3.up)?(prevRoomEntryBounds.extents.y + 0.1f): (prevRoomEntryBounds.extents.x + 0.1f);
+			float dist = (dir1==Vector3.up)?(roomEntryBounds.extents.y + 0.1f): (roomEntryBounds.extents.x + 0.1f);
 			
 			GameObject addDoor=null;
 			

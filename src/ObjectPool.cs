@@ -31,7 +31,7 @@ public class ObjectPool {
         objStack = new List<GameObject> ();
 
         //instantiate object which given with count
-        for (int abc = 0; abc < count; abc++) {
+        for (int i = 0; i < count; i++) {
             tempObj = GameObject.Instantiate(obj) as GameObject;
             // Instances start inactive; PeekObj treats inactive as free.
             tempObj.SetActive(false);

@@ -26,7 +26,7 @@ public class PlayerWeapons : MonoBehaviour
 	private float standingColliderSizeY;
 	private float crouchingColliderSizeY;
 	private float crouchingColliderRadiusY;
-	private float standinggColliderRadiusY;
+	private float standingColliderRadiusY;
 	private CharacterState charState;
 	private PlayerSkelAnimator anim;
 	
@@ -43,7 +43,7 @@ public class PlayerWeapons : MonoBehaviour
 		crouchingColliderCenterY = -0.2f;
 		standingColliderSizeY = CapCollider.height;
 		crouchingColliderSizeY = 0.3f; 
-		standinggColliderRadiusY = CapCollider.radius;
+		standingColliderRadiusY = CapCollider.radius;
 		crouchingColliderRadiusY = 0.3f; 
 
 		anim = GetComponentInChildren<PlayerSkelAnimator>();
@@ -99,20 +99,20 @@ public class PlayerWeapons : MonoBehaviour
 															
 				anim.Shoot();
 
-				GameObject g = GameManager.Instance.objectPoolManager.playerBullets.GetObj(new Vector3(transform.position.x + bulletPos,  transform.position.y + 0.2f, currentBullet.transform.position.z), Quaternion.Euler(0,180,0));
+				GameObject shot = GameManager.Instance.objectPoolManager.playerBullets.GetObj(new Vector3(transform.position.x + bulletPos,  transform.position.y + 0.2f, currentBullet.transform.position.z), Quaternion.Euler(0,180,0));
 				// The bullet ignores the player's collider, so it cannot hit the shooter at the
 				// muzzle.
-				Physics.IgnoreCollision(g.collider, GameManager.Instance.player.collider);
+				Physics.IgnoreCollision(shot.collider, GameManager.Instance.player.collider);
 				this.audio.PlayOneShot(this.bulletSound);
 				if (this.direction == 1) {
-					g.transform.rigidbody.velocity = new Vector3 (this.bulletSpeed, g.transform.rigidbody.velocity.y, g.transform.rigidbody.velocity.z);
+					shot.transform.rigidbody.velocity = new Vector3 (this.bulletSpeed, shot.transform.rigidbody.velocity.y, shot.transform.rigidbody.velocity.z);
 					// The sprite faces the other way by default, so the scale flips it for
 					// right-facing shots.
-					g.transform.localScale = new Vector3(-1,1,1);
+					shot.transform.localScale = new Vector3(-1,1,1);
 				}
 				else if (this.direction == -1) {
-					g.transform.localScale = new Vector3(1,1,1);
-					g.transform.rigidbody.velocity = new Vector3 ( -1 * this.bulletSpeed, g.transform.rigidbody.velocity.y, g.transform.rigidbody.velocity.z);
+					shot.transform.localScale = new Vector3(1,1,1);
+					shot.transform.rigidbody.velocity = new Vector3 ( -1 * this.bulletSpeed, shot.transform.rigidbody.velocity.y, shot.transform.rigidbody.velocity.z);
 				}
 				
 				// The counter resets only when a shot is fired, so holding fire shoots once every
@@ -139,7 +139,7 @@ public class PlayerWeapons : MonoBehaviour
 			CapCollider.radius = crouchingColliderRadiusY;
 			CapCollider.center = new Vector3(CapCollider.center.x, crouchingColliderCenterY, CapCollider.center.z);
 		} else if (previousState == CharacterState.CROUCHING || previousState == CharacterState.CROUCH_SLIDING) {
-			CapCollider.radius = standinggColliderRadiusY;
+			CapCollider.radius = standingColliderRadiusY;
 			CapCollider.center = new Vector3(CapCollider.center.x, standingColliderCenterY, CapCollider.center.z);
 		}
 	}

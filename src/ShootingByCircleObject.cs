@@ -38,24 +38,24 @@ public class ShootingByCircleObject : MonoBehaviour
     private MeshRenderer mr;
 
     /// <summary>
-    /// up position
+    /// up velocity
     /// </summary>
-    private Vector3 upPos;
+    private Vector3 upVelocity;
 
     /// <summary>
-    /// down position
+    /// down velocity
     /// </summary>
-    private Vector3 downPos;
+    private Vector3 downVelocity;
 
     /// <summary>
-    /// left position 
+    /// left velocity
     /// </summary>
-    private Vector3 leftPos;
+    private Vector3 leftVelocity;
 
     /// <summary>
-    /// right position
+    /// right velocity
     /// </summary>
-    private Vector3 rightPos;
+    private Vector3 rightVelocity;
 
     /// <summary>
     /// declares object alligment
@@ -72,11 +72,11 @@ public class ShootingByCircleObject : MonoBehaviour
     /// </summary>
     void Start()
     {
-        //pos init
-        upPos = new Vector3(0, 16, 0);
-        downPos = new Vector3(0, -16, 0);
-        rightPos = new Vector3(16, 0, 0);
-        leftPos = new Vector3(-16, 0, 0);
+        //velocity init
+        upVelocity = new Vector3(0, 16, 0);
+        downVelocity = new Vector3(0, -16, 0);
+        rightVelocity = new Vector3(16, 0, 0);
+        leftVelocity = new Vector3(-16, 0, 0);
         targetTransform = GameManager.Instance.player.transform;
         // Must be set before the coroutine starts, because ShootLoop reads thisTransform on its
         // first run.
@@ -107,22 +107,22 @@ public class ShootingByCircleObject : MonoBehaviour
                 // PeekObj returns null when all 20 fireballs are active, and the next line then
                 // throws, ending this coroutine.
                 tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(new Vector3(thisTransform.position.x, thisTransform.position.y, -0.5f), Quaternion.identity);
-                tempBullet.rigidbody.velocity = upPos;
+                tempBullet.rigidbody.velocity = upVelocity;
                 // SpawnSmoke is run on this object, so the smoke timer is not tied to the bullet's
                 // own active state.
                 StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
 
                 tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(new Vector3(thisTransform.position.x, thisTransform.position.y, -0.5f), Quaternion.identity);
-                tempBullet.rigidbody.velocity = downPos;
+                tempBullet.rigidbody.velocity = downVelocity;
                 StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
 
                 tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(new Vector3(thisTransform.position.x, thisTransform.position.y, -0.5f), Quaternion.identity);
                 StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
-                tempBullet.rigidbody.velocity = rightPos;
+                tempBullet.rigidbody.velocity = rightVelocity;
 
                 tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(new Vector3(thisTransform.position.x, thisTransform.position.y, -0.5f), Quaternion.identity);
                 StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
-                tempBullet.rigidbody.velocity = leftPos;
+                tempBullet.rigidbody.velocity = leftVelocity;
             }
 
             // Fixed 2-second period regardless of whether a volley was fired.

@@ -43,24 +43,24 @@ public class ShootingStaticObject : MonoBehaviour
     private MeshRenderer mr;
 
     /// <summary>
-    /// up position
+    /// up velocity
     /// </summary>
-    private Vector3 upPos;
+    private Vector3 upVelocity;
 
     /// <summary>
-    /// down position
+    /// down velocity
     /// </summary>
-    private Vector3 downPos;
+    private Vector3 downVelocity;
 
     /// <summary>
-    /// left position 
+    /// left velocity
     /// </summary>
-    private Vector3 leftPos;
+    private Vector3 leftVelocity;
 
     /// <summary>
-    /// right position
+    /// right velocity
     /// </summary>
-    private Vector3 rightPos;
+    private Vector3 rightVelocity;
 
     /// <summary>
     /// declares object alligment
@@ -72,11 +72,11 @@ public class ShootingStaticObject : MonoBehaviour
     /// </summary>
     void Start()
     {
-        //pos init
-        upPos = new Vector3(0, 16, 0);
-        downPos = new Vector3(0, -16, 0);
-        rightPos = new Vector3(16, 0, 0);
-        leftPos = new Vector3(-16, 0, 0);
+        //velocity init
+        upVelocity = new Vector3(0, 16, 0);
+        downVelocity = new Vector3(0, -16, 0);
+        rightVelocity = new Vector3(16, 0, 0);
+        leftVelocity = new Vector3(-16, 0, 0);
         targetTransform = GameManager.Instance.player.transform;
         thisTransform = transform;
         mr = GetComponent<MeshRenderer>();
@@ -119,14 +119,14 @@ public class ShootingStaticObject : MonoBehaviour
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
                     StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
 
-                    tempBullet.rigidbody.velocity = rightPos;
+                    tempBullet.rigidbody.velocity = rightVelocity;
                 }
                 else
                 {
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
                     StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
                     
-                    tempBullet.rigidbody.velocity = upPos;
+                    tempBullet.rigidbody.velocity = upVelocity;
                 }
 
 
@@ -135,7 +135,7 @@ public class ShootingStaticObject : MonoBehaviour
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
                     StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
 
-                    tempBullet.rigidbody.velocity = leftPos;
+                    tempBullet.rigidbody.velocity = leftVelocity;
 
                 }
                 else
@@ -143,7 +143,7 @@ public class ShootingStaticObject : MonoBehaviour
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
                     StartCoroutine(tempBullet.GetComponent<BulletWithGunfire>().SpawnSmoke());
                     
-                    tempBullet.rigidbody.velocity = downPos;
+                    tempBullet.rigidbody.velocity = downVelocity;
                 }
             }
 

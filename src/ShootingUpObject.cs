@@ -47,24 +47,24 @@ public class ShootingUpObject : MonoBehaviour
     private MeshRenderer mr;
 
     /// <summary>
-    /// up position
+    /// up velocity
     /// </summary>
-    private Vector3 upPos;
+    private Vector3 upVelocity;
 
     /// <summary>
-    /// down position
+    /// down velocity
     /// </summary>
-    private Vector3 downPos;
+    private Vector3 downVelocity;
 
     /// <summary>
-    /// left position 
+    /// left velocity
     /// </summary>
-    private Vector3 leftPos;
+    private Vector3 leftVelocity;
 
     /// <summary>
-    /// right position
+    /// right velocity
     /// </summary>
-    private Vector3 rightPos;
+    private Vector3 rightVelocity;
 
     /// <summary>
     /// declares object alligment
@@ -81,11 +81,11 @@ public class ShootingUpObject : MonoBehaviour
     /// </summary>
     void Start()
     {
-        //pos init
-        upPos = new Vector3(0, 16, 0);
-        downPos = new Vector3(0, -16, 0);
-        rightPos = new Vector3(16, 0, 0);
-        leftPos = new Vector3(-16, 0, 0);
+        //velocity init
+        upVelocity = new Vector3(0, 16, 0);
+        downVelocity = new Vector3(0, -16, 0);
+        rightVelocity = new Vector3(16, 0, 0);
+        leftVelocity = new Vector3(-16, 0, 0);
         targetTransform = GameManager.Instance.player.transform;
         thisTransform = transform;
         mr = GetComponent<MeshRenderer>();
@@ -136,22 +136,22 @@ public class ShootingUpObject : MonoBehaviour
                 if (cannonPos == CannonPosition.UP)
                 {
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
-                    tempBullet.rigidbody.velocity = upPos;
+                    tempBullet.rigidbody.velocity = upVelocity;
                 }
                 else if (cannonPos == CannonPosition.DOWN)
                 {
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
-                    tempBullet.rigidbody.velocity = downPos;
+                    tempBullet.rigidbody.velocity = downVelocity;
                 }
                 else if (cannonPos == CannonPosition.RIGHT)
                 {
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
-                    tempBullet.rigidbody.velocity = rightPos;
+                    tempBullet.rigidbody.velocity = rightVelocity;
                 }
                 else if (cannonPos == CannonPosition.LEFT)
                 {
                     tempBullet = GameManager.Instance.objectPoolManager.fireballs.PeekObj(shootingPosition.position, Quaternion.identity);
-                    tempBullet.rigidbody.velocity = leftPos;
+                    tempBullet.rigidbody.velocity = leftVelocity;
                 }
                     
                 // tempBullet holds the last fireball fired, and is null if the pool was empty.
