@@ -95,7 +95,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
         {
             if (hitEffect != null)
             {
-                var temp2 = Instantiate(hitEffect, transform.position, Quaternion.identity) as GameObject;                
+                Instantiate(hitEffect, transform.position, Quaternion.identity);                
             }
             
             health -= GetDamage();
@@ -111,7 +111,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
 
             // Green and blue fall from 1 to 0 as health drops, fading the sprites toward red.
             // Example: maxHealth 6, health 3 gives 0.5.
-            float spriteColor = 1.0f - ((float)(maxHealth - health) / (float)maxHealth);            
+            float spriteColor = 1.0f - ((float)(maxHealth - health) / maxHealth);            
 
             if (enemySprite!=null)
                 foreach (tk2dSprite sprite in enemySprite)
@@ -134,7 +134,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
         {
             if (hitEffect != null)
             {
-                var temp2 = Instantiate(hitEffect, transform.position, Quaternion.identity) as GameObject;
+                Instantiate(hitEffect, transform.position, Quaternion.identity);
             }
 
             health -= GetDamage();
@@ -147,7 +147,7 @@ public abstract class AbstractDestructableObject : MonoBehaviour
             else
                 messScript.SetMessageData("-1");
             
-            float spriteColor = 1.0f - ((float)(maxHealth - health) / (float)maxHealth);
+            float spriteColor = 1.0f - ((float)(maxHealth - health) / maxHealth);
 
             foreach (tk2dSprite sprite in enemySprite)
             {

@@ -39,7 +39,7 @@ public class AcceptQuestScript : AbstractPauseMenuButton {
 	{
 		if (acceptEffect != null) 
 		{
-			GameObject arr = Instantiate(acceptEffect, transform.position, Quaternion.identity) as GameObject;
+			Instantiate(acceptEffect, transform.position, Quaternion.identity);
 		}
 		
 		// Progress and elapsed time are zeroed so a new quest never inherits counts from an

@@ -36,8 +36,7 @@ public class HUDFPS : MonoBehaviour
         {
             // display two fractional digits (f2 format)
             float fps = accum / frames;
-            string format = System.String.Format("{0:F2} FPS", fps);
-            textMesh.text = format;
+            textMesh.text = System.String.Format("{0:F2} FPS", fps);
 
             timeleft = updateInterval;
             accum = 0.0F;

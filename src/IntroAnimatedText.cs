@@ -18,7 +18,7 @@ public class IntroAnimatedText : MonoBehaviour
     {
         // Keeps the full text before clearing it, because the typing effect copies characters from
         // this copy by index.
-        endText = introText.text.Clone() as string;
+        endText = introText.text;
         introText.text = "";
         textBounds.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
         StartCoroutine(FadeInBounds());

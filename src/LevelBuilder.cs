@@ -1310,8 +1310,6 @@ public class LevelBuilder : MonoBehaviour
 			// hit. Vertical doorways use the y size, horizontal ones the x size.
 			float dist = (dir1==Vector3.up)?(roomEntryBounds.extents.y + 0.1f): (roomEntryBounds.extents.x + 0.1f);
 			
-			GameObject addDoor=null;
-			
 			if(Physics.Raycast(roomEntry.transform.position, dir1,out hit, dist))
 			{
 				if(!Physics.Raycast(hit.transform.gameObject.transform.position, dir3,dist))
@@ -1330,7 +1328,7 @@ public class LevelBuilder : MonoBehaviour
 			{
 				if(!Physics.Raycast(hit.transform.gameObject.transform.position, dir3,dist))
 				{
-					addDoor = SpawnObject(tile2, hit.transform.gameObject);
+					SpawnObject(tile2, hit.transform.gameObject);
 				}
 				else
 				{

@@ -83,7 +83,7 @@ public class PlayerWeapons : MonoBehaviour
 			controller.characterInput.x = -1;
 			direction = -1;
 		}
-		bulletPos = (float) direction; 
+		bulletPos = direction; 
 		
 		if (Input.GetAxis ("Vertical") < -0.5f) {
 			controller.characterInput.y = -1;

@@ -82,8 +82,7 @@ public class ShootingStaticObject : MonoBehaviour
         mr = GetComponent<MeshRenderer>();
 
         //sets the direction of the shooting
-        Quaternion rot = thisTransform.rotation;
-        Debug.Log(rot.z.ToString());
+        Debug.Log(thisTransform.rotation.z.ToString());
 
         // Any z rotation other than 0 or 180 (truncated to whole degrees) is treated as vertical;
         // for example, 90 or 270 fire up and down.

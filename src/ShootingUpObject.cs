@@ -91,8 +91,7 @@ public class ShootingUpObject : MonoBehaviour
         mr = GetComponent<MeshRenderer>();
 
         //sets the direction of the shooting
-        Quaternion rot = thisTransform.rotation;
-        Debug.Log(rot.z.ToString());
+        Debug.Log(thisTransform.rotation.z.ToString());
 
         // Only exact whole angles 0, 180, 270 and 90 are matched; any other rotation keeps the
         // inspector value of cannonPos.
