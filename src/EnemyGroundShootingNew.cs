@@ -229,7 +229,7 @@ public class EnemyGroundShootingNew : EnemyAsbtract
             spd = -16;
         }
         // A fresh bullet is instantiated per shot here, not taken from the object pool.
-        GameObject tempBullet = Instantiate(enemyBullet, new Vector3(thisTransform.position.x + xpos, thisTransform.position.y + 0.2f, -0.5f), Quaternion.Euler(0, 0, 0)) as GameObject;
+        GameObject tempBullet = Instantiate(enemyBullet, new Vector3(thisTransform.position.x + xpos, thisTransform.position.y + 0.2f, -0.5f), Quaternion.identity) as GameObject;
         // Damage is fixed when the bullet is fired, from this enemy's current stats.
         tempBullet.GetComponent<EnemyBullet>().bulletDamage = CalcDamageToPlayer();
 

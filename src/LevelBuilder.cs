@@ -273,8 +273,8 @@ public class LevelBuilder : MonoBehaviour
 				if(!isPlaced)
 				{
 					// Directions are tried in enum order Right, Left, Up, Down, wrapping from Down
-					// (3) back to Right (0).
-					roomDirection = ((int)roomDirection<3)?(roomDirection+1):0;
+					// back to Right.
+					roomDirection = (roomDirection<RoomDirections.Down)?(roomDirection+1):RoomDirections.Right;
 					
 					// When the loop is back at the starting direction, all four sides have been
 					// tried and the search ends.
@@ -607,7 +607,7 @@ public class LevelBuilder : MonoBehaviour
 				if(!isPlaced)
 				{
 					Debug.Log("Not placed");
-					roomDirection = ((int)roomDirection<3)?(roomDirection+1):0;
+					roomDirection = (roomDirection<RoomDirections.Down)?(roomDirection+1):RoomDirections.Right;
 					
 					if(roomDirection==firstRoomDirection)
 					{
@@ -785,7 +785,7 @@ public class LevelBuilder : MonoBehaviour
 				
 				if(!isPlaced)
 				{
-					roomDirection = ((int)roomDirection<3)?(roomDirection+1):0;
+					roomDirection = (roomDirection<RoomDirections.Down)?(roomDirection+1):RoomDirections.Right;
 					
 					if(roomDirection==firstRoomDirection)
 					{

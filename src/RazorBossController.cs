@@ -154,11 +154,11 @@ public class RazorBossController : MonoBehaviour
         audio.clip = shootAudio;
         audio.loop = false;
         audio.Play();
-        GameObject shot = Instantiate(bullet, gun1Transform.position, Quaternion.Euler(0f, 0f, 0f)) as GameObject;
+        GameObject shot = Instantiate(bullet, gun1Transform.position, Quaternion.identity) as GameObject;
         // Both guns fire horizontally toward the player; scale x flips the bullet sprite to match.
         shot.rigidbody.velocity = new Vector3(bulletVelocity * GetDirection(), 0, 0);
         shot.transform.localScale = new Vector3(GetDirection(), 1, 1);
-        shot = Instantiate(bullet, gun2Transform.position, Quaternion.Euler(0f, 0f, 0f)) as GameObject;
+        shot = Instantiate(bullet, gun2Transform.position, Quaternion.identity) as GameObject;
         shot.rigidbody.velocity = new Vector3(bulletVelocity * GetDirection(), 0, 0);
         shot.transform.localScale = new Vector3(GetDirection(), 1, 1);
     }
