@@ -76,29 +76,29 @@ public class ExchangeMenu : MonoBehaviour
 
 					tk2dSprite lhSprite;
 					tk2dSprite rhSprite;
-					tk2dSprite lgSprite;
-					tk2dSprite rgSprite;
+					tk2dSprite llSprite;
+					tk2dSprite rlSprite;
 					
 					if (bodyPart == dressedItemWindow)
 					{
 						// One hand sprite serves both hands and one leg sprite both legs.
 						lhSprite = GameManager.Instance.hand1Cloth.GetComponent<tk2dSprite>();
 						rhSprite = GameManager.Instance.hand1Cloth.GetComponent<tk2dSprite>();
-						lgSprite = GameManager.Instance.leg1Cloth.GetComponent<tk2dSprite>();
-						rgSprite = GameManager.Instance.leg1Cloth.GetComponent<tk2dSprite>();
+						llSprite = GameManager.Instance.leg1Cloth.GetComponent<tk2dSprite>();
+						rlSprite = GameManager.Instance.leg1Cloth.GetComponent<tk2dSprite>();
 					}
 					else
 					{
 						lhSprite = equippedBodyItem.GetComponent<WearableItem>().gloves.GetComponent<tk2dSprite>();
 						rhSprite = equippedBodyItem.GetComponent<WearableItem>().gloves.GetComponent<tk2dSprite>();
-						lgSprite = equippedBodyItem.GetComponent<WearableItem>().legs.GetComponent<tk2dSprite>();
-						rgSprite = equippedBodyItem.GetComponent<WearableItem>().legs.GetComponent<tk2dSprite>();
+						llSprite = equippedBodyItem.GetComponent<WearableItem>().legs.GetComponent<tk2dSprite>();
+						rlSprite = equippedBodyItem.GetComponent<WearableItem>().legs.GetComponent<tk2dSprite>();
 					}
 					
 					leftHandSpriteObj.SetSprite(lhSprite.Collection, lhSprite.spriteId);
 					rightHandSpriteObj.SetSprite(rhSprite.Collection, rhSprite.spriteId);
-					leftLegSpriteObj.SetSprite(lgSprite.Collection, lgSprite.spriteId);
-					rightLegSpriteObj.SetSprite(rgSprite.Collection, rgSprite.spriteId);
+					leftLegSpriteObj.SetSprite(llSprite.Collection, llSprite.spriteId);
+					rightLegSpriteObj.SetSprite(rlSprite.Collection, rlSprite.spriteId);
 					
 					
 					leftHandSpriteObj.gameObject.GetComponent<MeshRenderer>().enabled = true;
